@@ -1,0 +1,354 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using A;
+using UnityEngine;
+
+public class XUiC_ArchetypesWindowGroup : XUiController
+{
+    public List<UMASlot> slotList;
+
+    public XUiC_ArchetypePreviewWindow ArchetypePreviewWindow;
+
+    private XUiC_SlotSelector slotSelector;
+
+    private XUiC_LayerSelector layerSelector;
+
+    private XUiC_Selector indexSelector;
+
+    private XUiC_ColorPicker colorPicker;
+
+    private int selectedSlot;
+
+    private int selectedLayer;
+
+    private int selectedIndex;
+
+    private XUiV_Label slotNameLabel;
+
+    private XUiV_Label textureNameLabel;
+
+    private bool flagged;
+
+    private static Dictionary<string, int> previewColorKeys;
+
+    private static Dictionary<string, int> baseColorKeys;
+
+    private static Dictionary<string, int> namedColorKeys;
+
+    public override void Init()
+    {
+        base.Init();
+        ArchetypePreviewWindow = (XUiC_ArchetypePreviewWindow)GetChildByType<XUiC_ArchetypePreviewWindow>();
+        XUiController childByType = GetChildByType<XUiC_SlotSelector>();
+        if (childByType != null)
+        {
+            this.slotSelector = (childByType as XUiC_SlotSelector);
+            slotSelector.OnSelectedSlotChanged += this.OnSlotChanged;
+        }
+        XUiController childByType2 = GetChildByType<XUiC_LayerSelector>();
+        if (childByType2 != null)
+        {
+            this.layerSelector = (childByType2 as XUiC_LayerSelector);
+            layerSelector.OnSelectedLayerChanged += this.OnLayerChanged;
+        }
+        XUiController childById = GetChildById(VX.HH(0x40848));
+        if (childById != null && childById is XUiC_Selector)
+        {
+            this.indexSelector = (childById as XUiC_Selector);
+            indexSelector.OnSelectedIndexChanged += this.OnIndexChanged;
+        }
+        XUiController childByType3 = GetChildByType<XUiC_ColorPicker>();
+        if (childByType3 != null)
+        {
+            this.colorPicker = (childByType3 as XUiC_ColorPicker);
+            colorPicker.OnSelectedColorChanged += this.OnColorChanged;
+        }
+        XUiController childById2 = GetChildById(VX.HH(0x40867));
+        if (childById2 != null && childById2.ViewComponent is XUiV_Label)
+        {
+            this.slotNameLabel = (childById2.ViewComponent as XUiV_Label);
+        }
+        XUiController childById3 = GetChildById(VX.HH(0x40878));
+        if (childById3 != null && childById3.ViewComponent is XUiV_Label)
+        {
+            this.textureNameLabel = (childById3.ViewComponent as XUiV_Label);
+        }
+    }
+
+    public void RegeneratePreview()
+    {
+        if (ArchetypePreviewWindow != null)
+        {
+            ArchetypePreviewWindow.UpdateSelectedArchetype();
+        }
+    }
+
+    public override void OnOpen()
+    {
+        base.OnOpen();
+        if (GameManager.Instance != null)
+        {
+            xui.playerUI.windowManager.Open(VX.HH(0x31393), false, false, true);
+        }
+        xui.selectedArchetype = Archetypes.Instance.GetArchetype(ProfileSDF.CurrentProfileName());
+        this.UpdateColorPicker();
+        this.UpdateLabels();
+        ArchetypePreviewWindow.ReloadData();
+    }
+
+    public override void OnClose()
+    {
+        base.OnClose();
+        if (GameManager.Instance != null)
+        {
+            xui.playerUI.windowManager.Close(VX.HH(0x31393));
+        }
+    }
+
+    private void OnColorChanged(UnityEngine.Color _color)
+    {
+        bool flag = false;
+        if (ArchetypePreviewWindow.archetypePreview.ShowClothing)
+        {
+            for (int i = 0; i < xui.selectedArchetype.PreviewSlots.Count; i++)
+            {
+                if (this.selectedSlot == (int)xui.selectedArchetype.PreviewSlots[i].EquipmentSlot && this.selectedLayer == (int)xui.selectedArchetype.PreviewSlots[i].EquipmentLayer && this.selectedIndex < xui.selectedArchetype.PreviewSlots[i].Colors.Count)
+                {
+                    flag = true;
+                    string text = xui.selectedArchetype.PreviewSlots[i].Colors[this.selectedIndex];
+                    bool namedColor = false;
+                    if (text != null)
+                    {
+                        int num;
+                        if (previewColorKeys == null)
+                        {
+                            Dictionary<string, int> dictionary = new Dictionary<string, int>(4);
+                            dictionary.Add(VX.HH(0x14A7B), 0);
+                            dictionary.Add(VX.HH(0x14A72), 1);
+                            dictionary.Add(VX.HH(0x3E3E6), 2);
+                            dictionary.Add(VX.HH(0x14A84), 2);
+                            previewColorKeys = dictionary;
+                        }
+                        if (previewColorKeys.TryGetValue(text, out num))
+                        {
+                            switch (num)
+                            {
+                                case 0:
+                                    xui.selectedArchetype.SkinColor = _color;
+                                    namedColor = true;
+                                    break;
+                                case 1:
+                                    xui.selectedArchetype.HairColor = _color;
+                                    namedColor = true;
+                                    break;
+                                case 2:
+                                    xui.selectedArchetype.EyeColor = _color;
+                                    namedColor = true;
+                                    break;
+                            }
+                        }
+                    }
+                    if (!namedColor)
+                    {
+                        Color32 color = _color;
+                        xui.selectedArchetype.PreviewSlots[i].Colors[this.selectedIndex] = string.Format(VX.HH(0x38D78), color.r, color.g, color.b, 255);
+                    }
+                    break;
+                }
+            }
+        }
+        if (!flag)
+        {
+            for (int j = 0; j < xui.selectedArchetype.BaseSlots.Count; j++)
+            {
+                if (this.selectedSlot == (int)xui.selectedArchetype.BaseSlots[j].EquipmentSlot && this.selectedLayer == (int)xui.selectedArchetype.BaseSlots[j].EquipmentLayer && this.selectedIndex < xui.selectedArchetype.BaseSlots[j].Colors.Count)
+                {
+                    string text3 = xui.selectedArchetype.BaseSlots[j].Colors[this.selectedIndex];
+                    bool namedColor = false;
+                    if (text3 != null)
+                    {
+                        int num;
+                        if (baseColorKeys == null)
+                        {
+                            Dictionary<string, int> dictionary = new Dictionary<string, int>(4);
+                            dictionary.Add(VX.HH(0x14A7B), 0);
+                            dictionary.Add(VX.HH(0x14A72), 1);
+                            dictionary.Add(VX.HH(0x3E3E6), 2);
+                            dictionary.Add(VX.HH(0x14A84), 2);
+                            baseColorKeys = dictionary;
+                        }
+                        if (baseColorKeys.TryGetValue(text3, out num))
+                        {
+                            switch (num)
+                            {
+                                case 0:
+                                    xui.selectedArchetype.SkinColor = _color;
+                                    namedColor = true;
+                                    break;
+                                case 1:
+                                    xui.selectedArchetype.HairColor = _color;
+                                    namedColor = true;
+                                    break;
+                                case 2:
+                                    xui.selectedArchetype.EyeColor = _color;
+                                    namedColor = true;
+                                    break;
+                            }
+                        }
+                    }
+                    if (!namedColor)
+                    {
+                        Color32 color2 = _color;
+                        xui.selectedArchetype.BaseSlots[j].Colors[this.selectedIndex] = string.Format(VX.HH(0x38D78), color2.r, color2.g, color2.b, 255);
+                    }
+                    break;
+                }
+            }
+        }
+        this.RegeneratePreview();
+        xui.selectedArchetype.HasChanges = true;
+    }
+
+    private void OnIndexChanged(int _index)
+    {
+        this.selectedIndex = _index;
+        this.UpdateColorPicker();
+        this.UpdateLabels();
+    }
+
+    private void OnLayerChanged(int _layer)
+    {
+        this.selectedLayer = _layer;
+        this.UpdateColorPicker();
+        this.UpdateLabels();
+    }
+
+    private void OnSlotChanged(int _slot)
+    {
+        this.selectedSlot = _slot;
+        this.UpdateColorPicker();
+        this.UpdateLabels();
+    }
+
+    private void UpdateColorPicker()
+    {
+        if (ArchetypePreviewWindow.archetypePreview.ShowClothing)
+        {
+            for (int i = 0; i < xui.selectedArchetype.PreviewSlots.Count; i++)
+            {
+                if (this.selectedSlot == (int)xui.selectedArchetype.PreviewSlots[i].EquipmentSlot && this.selectedLayer == (int)xui.selectedArchetype.PreviewSlots[i].EquipmentLayer && this.selectedIndex < xui.selectedArchetype.PreviewSlots[i].Colors.Count)
+                {
+                    string text = xui.selectedArchetype.PreviewSlots[i].Colors[this.selectedIndex];
+                    colorPicker.SelectedColor = getColorFromString(text, xui.selectedArchetype.HairColor, xui.selectedArchetype.EyeColor, xui.selectedArchetype.SkinColor);
+                    return;
+                }
+            }
+        }
+        for (int j = 0; j < xui.selectedArchetype.BaseSlots.Count; j++)
+        {
+            if (this.selectedSlot == (int)xui.selectedArchetype.BaseSlots[j].EquipmentSlot && this.selectedLayer == (int)xui.selectedArchetype.BaseSlots[j].EquipmentLayer && this.selectedIndex < xui.selectedArchetype.BaseSlots[j].Colors.Count)
+            {
+                string text2 = xui.selectedArchetype.BaseSlots[j].Colors[this.selectedIndex];
+                colorPicker.SelectedColor = getColorFromString(text2, xui.selectedArchetype.HairColor, xui.selectedArchetype.EyeColor, xui.selectedArchetype.SkinColor);
+                return;
+            }
+        }
+    }
+
+    private void UpdateLabels()
+    {
+        string txt = VX.HH(0x1436);
+        string txt2 = VX.HH(0x1436);
+        bool flag = false;
+        if (ArchetypePreviewWindow.archetypePreview.ShowClothing)
+        {
+            for (int i = 0; i < xui.selectedArchetype.PreviewSlots.Count; i++)
+            {
+                if (this.selectedSlot == (int)xui.selectedArchetype.PreviewSlots[i].EquipmentSlot && this.selectedLayer == (int)xui.selectedArchetype.PreviewSlots[i].EquipmentLayer)
+                {
+                    flag = true;
+                    txt = xui.selectedArchetype.PreviewSlots[i].Name;
+                    if (this.selectedIndex < xui.selectedArchetype.PreviewSlots[i].Textures.Count)
+                    {
+                        txt2 = xui.selectedArchetype.PreviewSlots[i].Textures[this.selectedIndex];
+                    }
+                }
+            }
+        }
+        if (!flag)
+        {
+            for (int j = 0; j < xui.selectedArchetype.BaseSlots.Count; j++)
+            {
+                if (this.selectedSlot == (int)xui.selectedArchetype.BaseSlots[j].EquipmentSlot && this.selectedLayer == (int)xui.selectedArchetype.BaseSlots[j].EquipmentLayer)
+                {
+                    txt = xui.selectedArchetype.BaseSlots[j].Name;
+                    if (this.selectedIndex < xui.selectedArchetype.BaseSlots[j].Textures.Count)
+                    {
+                        txt2 = xui.selectedArchetype.BaseSlots[j].Textures[this.selectedIndex];
+                    }
+                }
+            }
+        }
+        this.slotNameLabel.Text = txt;
+        this.textureNameLabel.Text = txt2;
+    }
+
+    protected static UnityEngine.Color getColorFromString(string color, UnityEngine.Color hairColor, UnityEngine.Color eyeColor, UnityEngine.Color skinColor)
+    {
+        string text = color;
+        if (text != null)
+        {
+            int num;
+            if (namedColorKeys == null)
+            {
+                Dictionary<string, int> dictionary = new Dictionary<string, int>(7);
+                dictionary.Add(VX.HH(0x14E8A), 0);
+                dictionary.Add(VX.HH(0x3E3DB), 0);
+                dictionary.Add(VX.HH(0x26400), 0);
+                dictionary.Add(VX.HH(0x14A7B), 1);
+                dictionary.Add(VX.HH(0x14A72), 2);
+                dictionary.Add(VX.HH(0x3E3E6), 3);
+                dictionary.Add(VX.HH(0x14A84), 3);
+                namedColorKeys = dictionary;
+            }
+            if (namedColorKeys.TryGetValue(text, out num))
+            {
+                switch (num)
+                {
+                    case 0:
+                        return UnityEngine.Color.white;
+                    case 1:
+                        return skinColor;
+                    case 2:
+                        return hairColor;
+                    case 3:
+                        return eyeColor;
+                }
+            }
+        }
+        return parseColorString(color);
+    }
+
+    protected static UnityEngine.Color parseColorString(string color)
+    {
+        if (color == null)
+        {
+            return UnityEngine.Color.white;
+        }
+        if (color.Contains(VX.HH(0x14A6F)))
+        {
+            return Utils.ParseColor32(color);
+        }
+        if (color.Length < 6)
+        {
+            return UnityEngine.Color.white;
+        }
+        string text = color.Replace(VX.HH(0x34141), string.Empty).Replace(VX.HH(0x13F8), string.Empty);
+        byte b = byte.Parse(color.Substring(0, 2), NumberStyles.HexNumber);
+        byte b2 = byte.Parse(color.Substring(2, 2), NumberStyles.HexNumber);
+        byte b3 = byte.Parse(color.Substring(4, 2), NumberStyles.HexNumber);
+        byte a = byte.MaxValue;
+        return new Color32(b, b2, b3, a);
+    }
+}

@@ -1,0 +1,6 @@
+namespace A
+{
+    internal class ArchetypePreviewWindowVariant : XUiC_ArchetypePreviewWindow
+    {
+    }
+}
