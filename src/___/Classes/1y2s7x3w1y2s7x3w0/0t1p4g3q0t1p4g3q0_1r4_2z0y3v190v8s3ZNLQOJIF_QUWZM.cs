@@ -345,9 +345,9 @@ public class XUiC_ArchetypesWindowGroup : XUiController
             return UnityEngine.Color.white;
         }
         string text = color.Replace(VX.HH(0x34141), string.Empty).Replace(VX.HH(0x13F8), string.Empty);
-        byte b = byte.Parse(color.Substring(0, 2), NumberStyles.HexNumber);
-        byte b2 = byte.Parse(color.Substring(2, 2), NumberStyles.HexNumber);
-        byte b3 = byte.Parse(color.Substring(4, 2), NumberStyles.HexNumber);
+        byte b = byte.Parse(text.Substring(0, 2), NumberStyles.HexNumber);
+        byte b2 = byte.Parse(text.Substring(2, 2), NumberStyles.HexNumber);
+        byte b3 = byte.Parse(text.Substring(4, 2), NumberStyles.HexNumber);
         byte a = byte.MaxValue;
         return new Color32(b, b2, b3, a);
     }
