@@ -286,7 +286,7 @@ public class NGuiWdwCharacter : MonoBehaviour, IEntityBuffsChanged, INGuiButtonO
 
     protected void OnEnable()
     {
-        if (!ownerUI.isPrimaryUI)
+        if (!ownerUI.isPrimaryUI || entityPlayer == null)
         {
             if (entityPlayer == null)
             {
@@ -338,6 +338,7 @@ public class NGuiWdwCharacter : MonoBehaviour, IEntityBuffsChanged, INGuiButtonO
         {
             return;
         }
+        CalcDisplayProtectionValues();
         List<NguiBuffIcon> toRemoveList = new List<NguiBuffIcon>();
         for (int i = 0; i < buffsList.Count; i++)
         {
