@@ -98,7 +98,7 @@ public partial class Host
         this.Player.inventory.SetItem(0, new ItemStack(new ItemValue(5), 1));
         for (int i = 0; i < bag.Length; i++)
         {
-            this.BagSlotControllers.Add(new XUiC_ItemStack { ItemStack = bag[i] });
+            this.BagSlotControllers.Add(new XUiC_ItemStack());
         }
     }
 

@@ -23,11 +23,6 @@ public class NGuiInvGridEquipment : MonoBehaviour
         get { return (int)this.Layer * 8 + (int)this.Slot; }
     }
 
-    public ItemStack ItemStack
-    {
-        get { return this.itemStack; }
-    }
-
     // The UI slot name of an item type; an empty type gives a name no slot has.
     public static string GetUISlot(int _type)
     {

@@ -47,8 +47,14 @@ public class XUiController
         }
     }
 
+    // A controller made dirty shows its bindings anew on its next update.
     public virtual void Update(float _dt)
     {
+        if (this.IsDirty)
+        {
+            this.IsDirty = false;
+            this.RefreshBindings(false);
+        }
         foreach (XUiController child in this.Children)
         {
             child.Update(_dt);

@@ -9,8 +9,6 @@ public class XUiM_AssembleItem
 
 public class XUiC_ItemStack : XUiController
 {
-    public ItemStack ItemStack;
-
     public bool Selected;
 }
 
