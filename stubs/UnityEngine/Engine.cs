@@ -101,12 +101,6 @@ namespace UnityEngine
             return Values.TryGetValue(_key, out s) ? int.Parse(s, CultureInfo.InvariantCulture) : _default;
         }
 
-        public static float GetFloat(string _key, float _default = 0f)
-        {
-            string s;
-            return Values.TryGetValue(_key, out s) ? float.Parse(s, CultureInfo.InvariantCulture) : _default;
-        }
-
         public static string GetString(string _key, string _default = "")
         {
             string s;
@@ -116,11 +110,6 @@ namespace UnityEngine
         public static void SetInt(string _key, int _value)
         {
             Values[_key] = _value.ToString(CultureInfo.InvariantCulture);
-        }
-
-        public static void SetFloat(string _key, float _value)
-        {
-            Values[_key] = _value.ToString("R", CultureInfo.InvariantCulture);
         }
 
         public static void SetString(string _key, string _value)

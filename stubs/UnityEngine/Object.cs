@@ -335,11 +335,6 @@ namespace UnityEngine
             return this.gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type _type)
-        {
-            return this.gameObject.GetComponent(_type);
-        }
-
         public T GetComponentInParent<T>()
         {
             for (Transform t = this.transform; t != null; t = t.parent)
@@ -376,11 +371,6 @@ namespace UnityEngine
                 }
             }
             return list.ToArray();
-        }
-
-        public void SendMessage(string _methodName, object _value = null)
-        {
-            this.gameObject.SendMessage(_methodName, _value);
         }
     }
 

@@ -49,6 +49,7 @@ public class MainMenuTests : TestHost
         this.Run("click NewGame/StartButton");
         Assert.False(this.host.WindowManager.IsWindowOpen("NewGame"));
         Assert.Equal("hunter2", GamePrefs.GetString(EnumGamePrefs.ServerPassword));
+        Assert.Equal("hunter2", Steam.Network.Password);
         Assert.Equal(0f, WeatherManager.Rain);
         using (TcpClient client = new TcpClient())
         {
