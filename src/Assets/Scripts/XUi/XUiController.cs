@@ -52,7 +52,6 @@ public class XUiController
     {
         if (this.IsDirty)
         {
-            this.IsDirty = false;
             this.RefreshBindings(false);
         }
         foreach (XUiController child in this.Children)
@@ -173,6 +172,7 @@ public class XUiController
     // Asks the controllers, from the view's own up, for each bound view's value and shows it.
     public void RefreshBindings(bool _forceAll)
     {
+        this.IsDirty = false;
         BindingItem binding = this.ViewComponent.Binding;
         if (binding != null)
         {
