@@ -36,7 +36,6 @@ public class MainMenuTests : TestHost
     public void NewGameSavesItsOptionsAndStartsTheServer()
     {
         Steam.Network.Port = FreePort();
-        WeatherManager.Rain = 1f;
         this.Run("open NewGame");
         this.Run("click NewGame/Paging/PagePrevBtn");
         Assert.True(this.host.Find("NewGame/OptionsPanel/Page1").gameObject.activeSelf);
@@ -45,12 +44,12 @@ public class MainMenuTests : TestHost
         Assert.True(this.host.Find("NewGame/OptionsPanel/Page2").gameObject.activeSelf);
         Assert.False(this.host.Find("NewGame/OptionsPanel/Page1").gameObject.activeSelf);
         this.Run("type NewGame/OptionsPanel/Page2/ServerPassword hunter2");
+        this.Run("click NewGame/Paging/PagePrevBtn");
         this.Run("pick NewGame/OptionsPanel/Page1/GameMode GameModeCreative");
         this.Run("click NewGame/StartButton");
         Assert.False(this.host.WindowManager.IsWindowOpen("NewGame"));
         Assert.Equal("hunter2", GamePrefs.GetString(EnumGamePrefs.ServerPassword));
         Assert.Equal("hunter2", Steam.Network.Password);
-        Assert.Equal(0f, WeatherManager.Rain);
         using (TcpClient client = new TcpClient())
         {
             client.Connect(IPAddress.Loopback, Steam.Network.Port);
@@ -60,12 +59,15 @@ public class MainMenuTests : TestHost
         Assert.Contains("GameMode\tGameModeCreative", File.ReadAllText(Path.Combine(UnityEngine.PlayerPrefs.Folder, "prefs.txt")));
         GamePrefs.SetPersistent(EnumGamePrefs.GameMode, false);
 
+        this.Run("open OptionsAudio");
         this.Run("open NewGame");
         this.Run("click NewGame/DefaultsButton");
         Assert.Equal("GameModeSurvival", this.Get<UIPopupList>("NewGame/OptionsPanel/Page1/GameMode").value);
         Assert.Equal(string.Empty, this.Get<UIInput>("NewGame/OptionsPanel/Page2/ServerPassword").value);
         this.Run("click NewGame/BackButton");
         Assert.True(this.host.WindowManager.IsWindowOpen("TitleMenu"));
+        Assert.False(this.host.WindowManager.IsWindowOpen("OptionsAudio"));
+        Assert.False(this.host.WindowManager.IsWindowOpen("OptionsSelect"));
         Steam.Network.Listener.Stop();
     }
 

@@ -56,7 +56,16 @@ public class GUIWindowManager : MonoBehaviour
     public void Open(string _name, bool _bModal, bool _bIsNotEscClosable = false, bool _bCloseAllOpenWindows = true)
     {
         GUIWindow window = this.GetWindow(_name);
-        if (window == null || window.isShowing)
+        if (window == null)
+        {
+            return;
+        }
+        // A modal window opened with _bCloseAllOpenWindows closes the others; a non-modal one opens beside them.
+        if (_bModal && _bCloseAllOpenWindows)
+        {
+            this.CloseAllOpenWindows(window);
+        }
+        if (window.isShowing)
         {
             return;
         }
@@ -81,7 +90,7 @@ public class GUIWindowManager : MonoBehaviour
         window.OnClose();
         if (_openWindowOnClose && !string.IsNullOrEmpty(window.openWindowOnClose))
         {
-            this.Open(window.openWindowOnClose, window.isModal, false, true);
+            this.Open(window.openWindowOnClose, window.isModal, false, false);
         }
         return true;
     }
