@@ -470,6 +470,7 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 		waterParticleLimiter = GamePrefs.GetFloat(EnumGamePrefs.OptionsWaterParticleLimiter);
 		sliderWaterParticles.value = waterParticleLimiter;
 		labelWaterParticlesValue.text = string.Format(A.VX.HH(219160), (int)(sliderWaterParticles.value * 100f));
+		sliderHudOpacity.value = GamePrefs.GetFloat(EnumGamePrefs.OptionsHudOpacity);
 		string resolutionText = null;
 		if (PlayerPrefs.HasKey(A.VX.HH(330529)) && PlayerPrefs.HasKey(A.VX.HH(330590)))
 		{
