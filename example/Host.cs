@@ -140,6 +140,36 @@ public partial class Host
         return t;
     }
 
+    // What a player could hit: an object active in the hierarchy whose collider, if it has one, is on.
+    private Transform Hit(string _path)
+    {
+        Transform t = this.Path(_path);
+        BoxCollider collider = t.GetComponent<BoxCollider>();
+        if (!t.gameObject.activeInHierarchy || (collider != null && !collider.enabled))
+        {
+            throw new ArgumentException("can't be hit: " + _path);
+        }
+        return t;
+    }
+
+    private string KnownWindow(string _name)
+    {
+        if (this.WindowManager.GetWindow(_name) == null)
+        {
+            throw new ArgumentException("no such window: " + _name);
+        }
+        return _name;
+    }
+
+    // What the engine and the renderer stand-ins now hold.
+    private string Engine()
+    {
+        AmplifyMotionEffect motionBlur = Camera.main.GetComponent<AmplifyMotionEffect>();
+        return string.Format(CultureInfo.InvariantCulture, "screen={0}x{1} fullscreen={2} vsync={3} volume={4} reflectionQuality={5} reflectionShadows={6} waterQuality={7} particleLimit={8} motionBlur={9}",
+            Screen.width, Screen.height, Screen.fullScreen, QualitySettings.vSyncCount, AudioListener.volume, PlayerReflectionProbe.Quality, PlayerReflectionProbe.Shadows,
+            MeshDescription.WaterQuality, WaterSplashCubes.particleLimiter, motionBlur.QualityLevel);
+    }
+
     private static float Number(string _s)
     {
         return float.Parse(_s, CultureInfo.InvariantCulture);
@@ -163,24 +193,24 @@ public partial class Host
                     output.Add(this.Pref(words));
                     break;
                 case "open":
-                    this.WindowManager.Open(rest, true, false, false);
+                    this.WindowManager.Open(this.KnownWindow(rest), true, false, false);
                     break;
                 case "close":
-                    this.WindowManager.Close(rest);
+                    this.WindowManager.Close(this.KnownWindow(rest));
                     break;
                 case "click":
-                    this.Path(rest).gameObject.SendMessage("OnClick");
+                    this.Hit(rest).gameObject.SendMessage("OnClick");
                     break;
                 case "hover":
-                    Transform hovered = this.Path(words[1]);
+                    Transform hovered = this.Hit(words[1]);
                     this.UiCamera.hoveredObject = words[2] == "on" ? hovered.gameObject : null;
                     hovered.gameObject.SendMessage("OnHover", words[2] == "on");
                     break;
                 case "slide":
-                    this.Path(words[1]).GetComponent<UISlider>().value = Number(words[2]);
+                    this.Hit(words[1]).GetComponent<UISlider>().value = Number(words[2]);
                     break;
                 case "pick":
-                    UIPopupList popup = this.Path(words[1]).GetComponent<UIPopupList>();
+                    UIPopupList popup = this.Hit(words[1]).GetComponent<UIPopupList>();
                     string entry = rest.Substring(words[1].Length + 1);
                     if (!popup.items.Contains(entry))
                     {
@@ -189,10 +219,10 @@ public partial class Host
                     popup.value = entry;
                     break;
                 case "tick":
-                    this.Path(words[1]).GetComponent<UICheckbox>().isChecked = words[2] == "on";
+                    this.Hit(words[1]).GetComponent<UICheckbox>().isChecked = words[2] == "on";
                     break;
                 case "type":
-                    this.Path(words[1]).GetComponent<UIInput>().value = rest.Substring(words[1].Length + 1);
+                    this.Hit(words[1]).GetComponent<UIInput>().value = rest.Substring(words[1].Length + 1);
                     break;
                 case "press":
                     this.XuiController(rest).Pressed();
@@ -212,6 +242,12 @@ public partial class Host
                 case "wait":
                     this.Wait(Number(words[1]));
                     break;
+                case "mouse":
+                    this.UiCamera.mousePosition = new Vector2(Number(words[1]), Number(words[2]));
+                    break;
+                case "engine":
+                    output.Add(this.Engine());
+                    return output;
                 case "world":
                     GameManager.Instance.World = words[1] == "on" ? new World() : null;
                     break;
@@ -247,7 +283,7 @@ public partial class Host
     private XUiController XuiController(string _path)
     {
         XUiController c;
-        if (!this.Controllers.TryGetValue(this.Path(_path).gameObject, out c))
+        if (!this.Controllers.TryGetValue(this.Hit(_path).gameObject, out c))
         {
             throw new ArgumentException("no XUi controller at " + _path);
         }

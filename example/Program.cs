@@ -6,7 +6,7 @@ public static class Program
     public static void Main()
     {
         Host host = new Host();
-        Console.WriteLine("Game started. Commands: open, close, click, hover, slide, pick, tick, type, press, drag, scroll, frame, wait, show, pref, world, tooltip, buff, assemble.");
+        Console.WriteLine("Game started. Commands: open, close, click, hover, slide, pick, tick, type, press, drag, scroll, frame, wait, show, pref, world, mouse, engine, tooltip, buff, assemble.");
         string line;
         while ((line = Console.ReadLine()) != null)
         {

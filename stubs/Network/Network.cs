@@ -1,4 +1,5 @@
 // Stand-in for the game server (Steam.Network): starting the servers listens on 127.0.0.1 on Port.
+using System;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -30,6 +31,7 @@ namespace Steam
             {
                 return NetworkConnectionError.CreateSocketOrThreadFailure;
             }
+            Console.WriteLine("[server] listens on 127.0.0.1:" + Port);
             Listener = listener;
             Password = _password;
             return NetworkConnectionError.NoError;

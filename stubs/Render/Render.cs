@@ -43,14 +43,8 @@ public class AmplifyMotionEffect : MonoBehaviour
 
 public static class WeatherManager
 {
-    public static float Rain;
-
-    public static float Temperature = 20f;
-
     public static void InitForNewGame()
     {
-        Rain = 0f;
-        Temperature = 20f;
     }
 }
 

@@ -17,9 +17,9 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width = 1280;
+        public static int width = 1024;
 
-        public static int height = 720;
+        public static int height = 768;
 
         public static bool fullScreen;
 
@@ -56,7 +56,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         // Where the prefs file is kept; tests point it at a folder of their own.
-        public static string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
+        public static string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Game");
 
         private static Dictionary<string, string> values;
 

@@ -204,8 +204,13 @@ namespace UnityEngine
             return this.transform.GetComponentsInChildren<T>(_includeInactive);
         }
 
+        // Reaches the components only while the object is active in the hierarchy.
         public void SendMessage(string _methodName, object _value = null)
         {
+            if (!this.activeInHierarchy)
+            {
+                return;
+            }
             foreach (Component c in this.components.ToArray())
             {
                 if (!c.destroyed)

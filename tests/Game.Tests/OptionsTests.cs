@@ -100,6 +100,18 @@ public class OptionsTests : TestHost
         Assert.Equal("* View Distance", this.Text("OptionsGraphics/lblViewDistanceTitle"));
     }
 
+    [Fact]
+    public void GraphicsOptionsKeepTheHudOpacityAndTheScreen()
+    {
+        this.Run("pref OptionsHudOpacity 0.6");
+        this.Run("open OptionsGraphics");
+        Assert.Equal(0.6f, this.Get<UISlider>("OptionsGraphics/HudOptionsPanel/sldHudOpacity").value);
+        Assert.Equal("60%", this.Text("OptionsGraphics/HudOptionsPanel/lblHudOpacityValue"));
+        this.Run("click OptionsGraphics/btnOK");
+        Assert.Equal(0.6f, GamePrefs.GetFloat(EnumGamePrefs.OptionsHudOpacity));
+        Assert.StartsWith("screen=1024x768 fullscreen=False", this.Run("engine"));
+    }
+
     private class Listener : IGamePrefsChangedListener
     {
         public List<EnumGamePrefs> Heard = new List<EnumGamePrefs>();

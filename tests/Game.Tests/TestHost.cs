@@ -14,7 +14,7 @@ public abstract class TestHost : IDisposable
     {
         PlayerPrefs.Folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         PlayerPrefs.Reload();
-        Screen.SetResolution(1280, 720, false);
+        Screen.SetResolution(1024, 768, false);
         GameOptionsManager.ResetGameOptions(GameOptionsManager.ResetType.Audio);
         GameOptionsManager.ResetGameOptions(GameOptionsManager.ResetType.Graphics);
         this.host = new Host();

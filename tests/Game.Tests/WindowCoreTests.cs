@@ -93,6 +93,22 @@ public class WindowCoreTests : TestHost
     }
 
     [Fact]
+    public void AClosedWindowsButtonAndALockedControlDoNothing()
+    {
+        this.Run("open Character");
+        this.Run("close Character");
+        Assert.StartsWith("error:", this.Run("click Character/Tabs/btnUndress"));
+        this.host.Find("Character/Tabs/btnUndress").gameObject.SendMessage("OnClick");
+        Assert.Equal(1, this.host.Player.equipment.GetSlotItem(24).type);
+
+        this.Run("world on");
+        this.Run("open OptionsAudio");
+        Assert.StartsWith("error:", this.Run("slide OptionsAudio/SldMicAudio 0.05"));
+        Assert.Equal(0.75f, GamePrefs.GetFloat(EnumGamePrefs.OptionsMicVolumeLevel));
+        Assert.StartsWith("error:", this.Run("open NoSuchWindow"));
+    }
+
+    [Fact]
     public void ClosingAWindowOpensItsWindowOnClose()
     {
         GUIWindowManager wm = this.host.WindowManager;
