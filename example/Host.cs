@@ -260,9 +260,10 @@ public partial class Host
                     break;
                 case "assemble":
                     int slot = int.Parse(words[1]);
+                    this.WindowManager.Close(XUiC_AssembleWindowGroup.ID);
                     this.Xui.AssembleItem.CurrentItem = this.Player.bag.GetSlots()[slot];
                     this.Xui.AssembleItem.CurrentItemStackController = this.BagSlotControllers[slot];
-                    this.WindowManager.Open(XUiC_AssembleWindowGroup.ID, true, false, true);
+                    this.WindowManager.Open(XUiC_AssembleWindowGroup.ID, true, false, false);
                     break;
                 default:
                     throw new ArgumentException("unknown command: " + words[0]);

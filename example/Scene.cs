@@ -54,7 +54,7 @@ public partial class Host
         this.BuildInfoPopup(Window(root, "InfoPopup"));
         this.Root.SetActive(true);
 
-        foreach (string name in new string[] { A.VX.HH(201619), A.VX.HH(201297), A.VX.HH(264645), A.VX.HH(261532) })
+        foreach (string name in new string[] { A.VX.HH(201619), A.VX.HH(201297), A.VX.HH(264645), A.VX.HH(261532), "backpack" })
         {
             this.WindowManager.Add(new NGUIWindow { Id = name, WindowTransform = Window(root, name).transform });
         }

@@ -33,12 +33,18 @@ public class AssembleTests : TestHost
         Assert.Equal("Assemble", this.Text("assemble/window/lblwindowtitlelabel"));
         GameObject parent = this.RenderSystem.ParentGO;
         Assert.Equal("Items/Weapons/Pistol", this.RenderSystem.TargetGO.name);
+        Assert.Same(this.RenderSystem.RenderTexture, this.Get<UITexture>("assemble/window/itemPreview").mainTexture);
+        Assert.True(this.host.WindowManager.IsWindowOpen("backpack"));
 
         this.Window.ItemStack = this.host.Player.bag.GetSlots()[3];
         Assert.Same(parent, this.RenderSystem.ParentGO);
         Assert.Equal("Items/Weapons/HuntingRifle", this.RenderSystem.TargetGO.name);
         Assert.Equal("gunHuntingRifleEngraved", this.Text("assemble/window/lblitemicon"));
 
+        this.Run("assemble 2");
+        Assert.Equal("Pistol", this.Text("assemble/window/lblitemname"));
+        Assert.Same(this.RenderSystem.RenderTexture, this.Get<UITexture>("assemble/window/itemPreview").mainTexture);
+        parent = this.RenderSystem.ParentGO;
         this.Run("open OptionsAudio");
         this.Run("press assemble/window/closeButton");
         Assert.False(this.host.WindowManager.IsWindowOpen("OptionsAudio"));

@@ -59,6 +59,10 @@ public class XUiWindowGroup : GUIWindow
             this.Controller.ViewComponent.UiTransform.gameObject.SetActive(true);
         }
         this.Controller.OnOpen();
+        if (this.Controller.OpenBackpackOnOpen())
+        {
+            this.Controller.xui.playerUI.windowManager.Open("backpack", false, false, false);
+        }
     }
 
     public override void OnClose()
