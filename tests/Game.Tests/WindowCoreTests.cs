@@ -52,7 +52,8 @@ public class WindowCoreTests : TestHost
     [Fact]
     public void InfoPopupHidesWithoutAModalWindow()
     {
-        this.Run("hover CheckingVersion on");
+        this.host.WindowManager.Open("looting", false);
+        this.Run("hover looting on");
         this.Run("tooltip Ammo|Pistol rounds");
         Assert.False(this.host.InfoPopup.gameObject.activeSelf);
     }
