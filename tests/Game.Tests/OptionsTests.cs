@@ -107,7 +107,9 @@ public class OptionsTests : TestHost
         this.Run("open OptionsGraphics");
         Assert.Equal(0.6f, this.Get<UISlider>("OptionsGraphics/HudOptionsPanel/sldHudOpacity").value);
         Assert.Equal("60%", this.Text("OptionsGraphics/HudOptionsPanel/lblHudOpacityValue"));
+        this.Run("pick OptionsGraphics/popMotionBlur Subtle");
         this.Run("click OptionsGraphics/btnOK");
+        Assert.Equal(1, Camera.main.GetComponent<AmplifyMotionEffect>().QualityLevel);
         Assert.Equal(0.6f, GamePrefs.GetFloat(EnumGamePrefs.OptionsHudOpacity));
         Assert.StartsWith("screen=1024x768 fullscreen=False", this.Run("engine"));
     }

@@ -961,6 +961,7 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 					}
 					break;
 				}
+			}
 				if ((bool)Camera.main)
 				{
 					AmplifyMotionEffect component = Camera.main.GetComponent<AmplifyMotionEffect>();
@@ -969,7 +970,6 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 						component.SetQualityLevel(GamePrefs.GetInt(EnumGamePrefs.OptionsMotionBlur));
 					}
 				}
-			}
 		}
 		for (int q = 0; q < graphicsQualityNames.Length; q++)
 		{
