@@ -134,5 +134,10 @@ public class ArchetypeTests : TestHost
         Archetype copy = nomad.Clone();
         copy.BaseSlots[0].Colors[0] = "white";
         Assert.Equal("skin", nomad.BaseSlots[0].Colors[0]);
+
+        Directory.CreateDirectory(PlayerPrefs.Folder);
+        File.WriteAllText(Path.Combine(PlayerPrefs.Folder, "a.xml"), "<archetypes><archetype name=\"Noted\" skin=\"1,1,1,255\" hair=\"1,1,1,255\" eye=\"1,1,1,255\"><!-- one slot --><base_slot name=\"Head\" slot=\"Head\" layer=\"Base\"/></archetype></archetypes>");
+        ArchetypesFromXml.Load(new XmlFile(PlayerPrefs.Folder, "a.xml"), Archetype.ArchetypeBundle.None);
+        Assert.Single(Archetypes.Instance.GetArchetype("Noted").BaseSlots);
     }
 }

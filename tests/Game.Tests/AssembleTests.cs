@@ -55,7 +55,9 @@ public class AssembleTests : TestHost
     [Fact]
     public void AnEmptyStackBindsEmptyTextsAndDefaults()
     {
+        this.Run("assemble 2");
         this.Window.ItemStack = ItemStack.Empty.Clone();
+        Assert.Equal("New Game Object", this.RenderSystem.TargetGO.name);
         Assert.Equal(string.Empty, this.Binding(A.VX.HH(264453)));
         Assert.Equal(string.Empty, this.Binding(A.VX.HH(264470)));
         Assert.Equal("255,255,255,255", this.Binding(A.VX.HH(264487)));

@@ -34,6 +34,12 @@ public class CharacterTests : TestHost
         Transform baked = this.host.Find("UMACameraSet/uPreviewRenderBase/BakedMesh");
         Assert.Equal(19, baked.gameObject.layer);
         Assert.Equal(12000, baked.GetComponent<MeshFilter>().mesh.vertexCount);
+
+        ((EModelUMA)this.host.Player.emodel).umaDynamicAvatar.umaData.myRenderer.sharedMesh.vertexCount = 9000;
+        this.Run("click Character/Tabs/btnUndress");
+        this.Run("frame 2");
+        baked = this.host.Find("UMACameraSet/uPreviewRenderBase/BakedMesh");
+        Assert.Equal(9000, baked.GetComponent<MeshFilter>().mesh.vertexCount);
     }
 
     [Fact]

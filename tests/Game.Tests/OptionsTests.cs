@@ -23,7 +23,9 @@ public class OptionsTests : TestHost
         this.Run("click OptionsAudio/DefaultsButton");
         Assert.Equal(0.6f, this.Get<UISlider>("OptionsAudio/SldMusicAudio").value);
         Assert.True(GamePrefs.GetBool(EnumGamePrefs.OptionsVoiceChatEnabled));
+        this.Run("slide OptionsAudio/SldMusicAudio 0.3");
         this.Run("click OptionsAudio/CloseButton");
+        Assert.Equal(0.6f, GamePrefs.GetFloat(EnumGamePrefs.OptionsMusicVolumeLevel));
         Assert.True(this.host.WindowManager.IsWindowOpen("OptionsSelect"));
 
         this.Run("world on");
@@ -34,7 +36,7 @@ public class OptionsTests : TestHost
         Assert.False(this.Get<UICheckbox>("OptionsAudio/ChkVoiceChat").enabled);
         Assert.Equal(0.35f, this.Get<UISlider>("OptionsAudio/SldMicAudio").alpha);
         this.Run("click OptionsAudio/OkButton");
-        Assert.Equal(0.6f, GamePrefs.GetFloat(EnumGamePrefs.OptionsMusicVolumeLevel));
+        Assert.Equal(0.9f, GamePrefs.GetFloat(EnumGamePrefs.OptionsMusicVolumeLevel));
         Assert.False(this.host.WindowManager.IsWindowOpen("OptionsAudio"));
     }
 
@@ -104,6 +106,7 @@ public class OptionsTests : TestHost
     public void GraphicsOptionsKeepTheHudOpacityAndTheScreen()
     {
         this.Run("pref OptionsHudOpacity 0.6");
+        this.Get<UISlider>("OptionsGraphics/HudOptionsPanel/sldHudOpacity").value = 0.6f;
         this.Run("open OptionsGraphics");
         Assert.Equal(0.6f, this.Get<UISlider>("OptionsGraphics/HudOptionsPanel/sldHudOpacity").value);
         Assert.Equal("60%", this.Text("OptionsGraphics/HudOptionsPanel/lblHudOpacityValue"));

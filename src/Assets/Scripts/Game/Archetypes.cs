@@ -119,7 +119,7 @@ public static class ArchetypesFromXml
             archetype.SkinColor = Utils.ParseColor32(element.GetAttribute("skin"));
             archetype.HairColor = Utils.ParseColor32(element.GetAttribute("hair"));
             archetype.EyeColor = Utils.ParseColor32(element.GetAttribute("eye"));
-            foreach (XmlElement slotElement in element.ChildNodes)
+            foreach (XmlElement slotElement in element.SelectNodes("*"))
             {
                 UMASlot slot = new UMASlot();
                 slot.Name = slotElement.GetAttribute("name");

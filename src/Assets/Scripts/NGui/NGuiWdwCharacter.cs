@@ -526,11 +526,6 @@ public class NGuiWdwCharacter : MonoBehaviour, IEntityBuffsChanged, INGuiButtonO
         }
         if (entityPlayer.emodel.GetType().Equals(typeof(EModelUMA)))
         {
-            if (previewObj != null)
-            {
-                updateUMAPreview = false;
-                return;
-            }
             (entityPlayer.emodel as EModelUMA).AddOnCharacterUpdatedListener(this);
             (entityPlayer.emodel as EModelUMA).umaDynamicAvatar.umaData.Dirty(true, true, true);
             updateUMAPreview = false;

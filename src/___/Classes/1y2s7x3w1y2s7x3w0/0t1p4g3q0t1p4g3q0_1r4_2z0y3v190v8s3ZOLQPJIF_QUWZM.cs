@@ -35,7 +35,7 @@ public partial class XUiC_AssembleWindow : XUiController
 	private void UpdatePreview()
 	{
 		this.itemClass = (this.itemStack.IsEmpty() ? null : ItemClass.GetForId(this.itemStack.itemValue.type));
-		if (this.itemClass != null)
+		if (this.itemClass != null || this.itemStack.IsEmpty())
 		{
 			if (!this.itemStack.IsEmpty())
 			{

@@ -234,13 +234,13 @@ public class NGuiWdwOptionsAudio : MonoBehaviour, INGuiButtonOnClick
     {
         if (_t == this.closeButton)
         {
-            this.SaveChanges();
+            this.RevertChanges();
             this.gui.Close(EnumNGUIWindow.OptionsAudio.ToString());
             return;
         }
         if (_t == this.okButton)
         {
-            this.RevertChanges();
+            this.SaveChanges();
             this.gui.Close(EnumNGUIWindow.OptionsAudio.ToString());
             return;
         }

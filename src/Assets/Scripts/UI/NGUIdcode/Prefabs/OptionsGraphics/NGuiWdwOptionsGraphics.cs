@@ -470,7 +470,9 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 		waterParticleLimiter = GamePrefs.GetFloat(EnumGamePrefs.OptionsWaterParticleLimiter);
 		sliderWaterParticles.value = waterParticleLimiter;
 		labelWaterParticlesValue.text = string.Format(A.VX.HH(219160), (int)(sliderWaterParticles.value * 100f));
-		sliderHudOpacity.value = GamePrefs.GetFloat(EnumGamePrefs.OptionsHudOpacity);
+		hudOpacity = GamePrefs.GetFloat(EnumGamePrefs.OptionsHudOpacity);
+		sliderHudOpacity.value = hudOpacity;
+		labelHudOpacityValue.text = string.Format(A.VX.HH(219160), (int)(hudOpacity * 100f));
 		string resolutionText = null;
 		if (PlayerPrefs.HasKey(A.VX.HH(330529)) && PlayerPrefs.HasKey(A.VX.HH(330590)))
 		{
