@@ -230,8 +230,14 @@ public partial class Host
                 case "drag":
                     int button = words[4] == "right" ? 1 : 0;
                     this.UiCamera.mouseButtons[button] = true;
-                    this.XuiController(words[1]).Dragged(new OnDragEventArgs { MousePositionDelta = new Vector2(Number(words[2]), Number(words[3])) });
-                    this.UiCamera.mouseButtons[button] = false;
+                    try
+                    {
+                        this.XuiController(words[1]).Dragged(new OnDragEventArgs { MousePositionDelta = new Vector2(Number(words[2]), Number(words[3])) });
+                    }
+                    finally
+                    {
+                        this.UiCamera.mouseButtons[button] = false;
+                    }
                     break;
                 case "scroll":
                     this.XuiController(words[1]).Scrolled(new OnScrollEventArgs { Delta = Number(words[2]) });

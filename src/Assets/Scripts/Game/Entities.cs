@@ -57,6 +57,11 @@ public class EntityStats
         this.buffChangedDelegates.Add(_delegate);
     }
 
+    public void RemoveBuffChangedDelegate(IEntityBuffsChanged _delegate)
+    {
+        this.buffChangedDelegates.Remove(_delegate);
+    }
+
     public void AddBuff(Buff _buff)
     {
         this.Buffs.Add(_buff);

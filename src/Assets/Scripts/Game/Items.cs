@@ -103,6 +103,13 @@ public class ItemValue
     {
         return this.type == 0;
     }
+
+    public ItemValue Clone()
+    {
+        ItemValue copy = (ItemValue)this.MemberwiseClone();
+        copy.Parts = System.Array.ConvertAll(this.Parts, p => p.Clone());
+        return copy;
+    }
 }
 
 public class ItemStack
@@ -126,7 +133,7 @@ public class ItemStack
 
     public ItemStack Clone()
     {
-        return new ItemStack(this.itemValue, this.count);
+        return new ItemStack(this.itemValue.Clone(), this.count);
     }
 }
 

@@ -264,10 +264,19 @@ public class NGuiWdwCharacter : MonoBehaviour, IEntityBuffsChanged, INGuiButtonO
         {
             GameManager.Instance.OnWorldChanged -= OnWorldChanged;
         }
+        if (ownerUI.entityPlayer != null)
+        {
+            ownerUI.entityPlayer.Stats.RemoveBuffChangedDelegate(this);
+        }
         if (!ownerUI.isPrimaryUI)
         {
             if (UMACameraSet != null)
             {
+                Camera cam = UMACameraSet.GetComponentInChildren<Camera>();
+                if (cam != null)
+                {
+                    Destroy(cam.targetTexture);
+                }
                 Destroy(UMACameraSet.gameObject);
             }
         }
