@@ -1,26 +1,183 @@
+using System;
+using System.Collections.Generic;
+using A;
 using UnityEngine;
 
-public partial class XUiC_AssembleWindow
+public partial class XUiC_AssembleWindow : XUiController
 {
-	// The item's model for the preview; the art is missing, so a blank placeholder named after the mesh.
-	private GameObject PBC()
+	public bool IsPreviewDirty
 	{
-		return new GameObject(this.itemClass.MeshFile);
+		get
+		{
+			return this.isPreviewDirty;
+		}
+		set
+		{
+			this.isPreviewDirty = value;
+			this.isDirty = true;
+		}
 	}
 
-	// Redoes a preview marked dirty, and puts what the render texture system shows on the preview.
-	public override void Update(float _dt)
+	public ItemStack ItemStack
 	{
-		base.Update(_dt);
-		if (this.IsPreviewDirty)
+		get
 		{
-			this.UpdatePreview();
+			return this.itemStack;
 		}
-		if (this.isDirty)
+		set
 		{
-			this.itemPreview.Texture = this.renderTextureSystem.RenderTexture;
-			this.isPreviewDirty = false;
-			this.isDirty = false;
+			this.itemStack = value;
+			this.UpdatePreview();
+			this.RefreshBindings(false);
 		}
 	}
+
+	private void UpdatePreview()
+	{
+		this.itemClass = (this.itemStack.IsEmpty() ? null : ItemClass.GetForId(this.itemStack.itemValue.type));
+		if (this.itemClass != null || this.itemStack.IsEmpty())
+		{
+			if (!this.itemStack.IsEmpty())
+			{
+				if (this.itemClass.MeshFile != null)
+				{
+					GameObject gameObject = this.PBC();
+					if (this.renderTextureSystem.ParentGO == null)
+					{
+						this.renderTextureSystem.Create(VX.HH(0x408C0), gameObject, new Vector3(0f, 0f, 5f), new Vector3(0f, 0f, 3f), this.itemPreview.Size, false, 1f);
+					}
+					else
+					{
+						this.renderTextureSystem.SetTarget(gameObject, new Vector3(0f, 0f, 5f), true, 1f);
+					}
+					this.previewItemType = this.itemStack.itemValue.type;
+					UnityEngine.Object.Destroy(gameObject.gameObject);
+				}
+			}
+			else
+			{
+				if (this.renderTextureSystem.ParentGO == null)
+				{
+					this.renderTextureSystem.Create(VX.HH(0x408C0), new GameObject(), new Vector3(0f, 0f, 5f), new Vector3(0f, 0f, 3f), this.itemPreview.Size, false, 1f);
+				}
+				else
+				{
+					this.renderTextureSystem.SetTarget(new GameObject(), new Vector3(0f, 0f, 5f), true, 1f);
+				}
+				this.previewItemType = -1;
+			}
+		}
+		this.isDirty = true;
+	}
+
+	public override void Init()
+	{
+		base.Init();
+		XUiController childById = GetChildById(VX.HH(0x408D7));
+		if (childById != null)
+		{
+			this.itemPreview = (XUiV_Texture)childById.ViewComponent;
+		}
+		this.closeButton = GetChildById(VX.HH(0x408EE));
+		this.closeButton.OnPress += this.OnClosePressed;
+	}
+
+	private void OnClosePressed(XUiController _sender, EventArgs _e)
+	{
+		bool result = xui.playerUI.windowManager.CloseAllOpenWindows(null);
+	}
+
+	public override bool GetBindingValue(ref string value, BindingItem binding)
+	{
+		bool flag = !this.itemStack.IsEmpty();
+		string fieldName = binding.FieldName;
+		if (fieldName != null)
+		{
+			int num;
+			if (bindingFieldIndices == null)
+			{
+				Dictionary<string, int> dictionary = new Dictionary<string, int>(6);
+				dictionary.Add(VX.HH(0x40905), 0);
+				dictionary.Add(VX.HH(0x40916), 1);
+				dictionary.Add(VX.HH(0x40927), 2);
+				dictionary.Add(VX.HH(0x40948), 3);
+				dictionary.Add(VX.HH(0x40967), 4);
+				dictionary.Add(VX.HH(0x4097E), 5);
+				bindingFieldIndices = dictionary;
+			}
+			if (bindingFieldIndices.TryGetValue(fieldName, out num))
+			{
+				switch (num)
+				{
+				case 0:
+					value = string.Empty;
+					if (flag)
+					{
+						if (this.itemClass != null && this.itemClass.CustomIcon != null)
+						{
+							value = this.itemClass.CustomIcon.Value;
+						}
+						else
+						{
+							value = this.itemClass.GetIconName();
+						}
+					}
+					return true;
+				case 1:
+					value = (flag ? this.itemClass.localizedName : string.Empty);
+					return true;
+				case 2:
+					value = VX.HH(0x404F5);
+					if (flag)
+					{
+						Color32 qualityColor = QualityInfo.GetQualityColor(this.itemStack.itemValue.Quality);
+						value = string.Format(VX.HH(0x38D78), qualityColor.r, qualityColor.g, qualityColor.b, qualityColor.a);
+					}
+					return true;
+				case 3:
+					value = (flag ? (((float)this.itemStack.itemValue.MaxUseTimes - (float)this.itemStack.itemValue.UseTimes) / (float)this.itemStack.itemValue.MaxUseTimes).ToCultureInvariantString() : VX.HH(0x5C27));
+					return true;
+				case 4:
+					value = (flag ? this.itemStack.itemValue.Quality.ToString() : VX.HH(0x175E8));
+					return true;
+				case 5:
+					value = Localization.Get(VX.HH(0x4099F), string.Empty);
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	public override void OnOpen()
+	{
+		base.OnOpen();
+		this.UpdatePreview();
+	}
+
+	public override void OnClose()
+	{
+		this.renderTextureSystem.Cleanup();
+		base.OnClose();
+	}
+
+	private ItemClass itemClass;
+
+	private ItemStack itemStack = ItemStack.Empty.Clone();
+
+	private XUiController closeButton;
+
+	private XUiV_Texture itemPreview;
+
+	private RenderTextureSystem renderTextureSystem = new RenderTextureSystem();
+
+	private int previewItemType = -1;
+
+	private bool isDirty;
+
+	private GameObject itemObject;
+
+	private bool isPreviewDirty;
+
+	private static Dictionary<string, int> bindingFieldIndices;
 }
