@@ -407,7 +407,6 @@ public partial class Host
         {
             this.Controller<XUiController>(parts, "slot" + i, this.LabelView());
         }
-        this.Controller<XUiC_ItemInfoWindow>(group, "info");
         this.AddWindowGroup(group);
     }
 }

@@ -41,17 +41,17 @@ public partial class XUiC_AssembleWindow : XUiController
 			{
 				if (this.itemClass.MeshFile != null)
 				{
-					GameObject gameObject = this.PBC();
+					GameObject itemModel = this.CreateItemModel();
 					if (this.renderTextureSystem.ParentGO == null)
 					{
-						this.renderTextureSystem.Create(VX.HH(0x408C0), gameObject, new Vector3(0f, 0f, 5f), new Vector3(0f, 0f, 3f), this.itemPreview.Size, false, 1f);
+						this.renderTextureSystem.Create(VX.HH(0x408C0), itemModel, new Vector3(0f, 0f, 5f), new Vector3(0f, 0f, 3f), this.itemPreview.Size, false, 1f);
 					}
 					else
 					{
-						this.renderTextureSystem.SetTarget(gameObject, new Vector3(0f, 0f, 5f), true, 1f);
+						this.renderTextureSystem.SetTarget(itemModel, new Vector3(0f, 0f, 5f), true, 1f);
 					}
 					this.previewItemType = this.itemStack.itemValue.type;
-					UnityEngine.Object.Destroy(gameObject.gameObject);
+					UnityEngine.Object.Destroy(itemModel);
 				}
 			}
 			else
@@ -73,10 +73,10 @@ public partial class XUiC_AssembleWindow : XUiController
 	public override void Init()
 	{
 		base.Init();
-		XUiController childById = GetChildById(VX.HH(0x408D7));
-		if (childById != null)
+		XUiController previewController = GetChildById(VX.HH(0x408D7));
+		if (previewController != null)
 		{
-			this.itemPreview = (XUiV_Texture)childById.ViewComponent;
+			this.itemPreview = (XUiV_Texture)previewController.ViewComponent;
 		}
 		this.closeButton = GetChildById(VX.HH(0x408EE));
 		this.closeButton.OnPress += this.OnClosePressed;
@@ -84,16 +84,16 @@ public partial class XUiC_AssembleWindow : XUiController
 
 	private void OnClosePressed(XUiController _sender, EventArgs _e)
 	{
-		bool result = xui.playerUI.windowManager.CloseAllOpenWindows(null);
+		xui.playerUI.windowManager.CloseAllOpenWindows(null);
 	}
 
 	public override bool GetBindingValue(ref string value, BindingItem binding)
 	{
-		bool flag = !this.itemStack.IsEmpty();
+		bool hasItem = !this.itemStack.IsEmpty();
 		string fieldName = binding.FieldName;
 		if (fieldName != null)
 		{
-			int num;
+			int fieldIndex;
 			if (bindingFieldIndices == null)
 			{
 				Dictionary<string, int> dictionary = new Dictionary<string, int>(6);
@@ -105,13 +105,13 @@ public partial class XUiC_AssembleWindow : XUiController
 				dictionary.Add(VX.HH(0x4097E), 5);
 				bindingFieldIndices = dictionary;
 			}
-			if (bindingFieldIndices.TryGetValue(fieldName, out num))
+			if (bindingFieldIndices.TryGetValue(fieldName, out fieldIndex))
 			{
-				switch (num)
+				switch (fieldIndex)
 				{
 				case 0:
 					value = string.Empty;
-					if (flag)
+					if (hasItem)
 					{
 						if (this.itemClass != null && this.itemClass.CustomIcon != null)
 						{
@@ -124,21 +124,21 @@ public partial class XUiC_AssembleWindow : XUiController
 					}
 					return true;
 				case 1:
-					value = (flag ? this.itemClass.localizedName : string.Empty);
+					value = (hasItem ? this.itemClass.localizedName : string.Empty);
 					return true;
 				case 2:
 					value = VX.HH(0x404F5);
-					if (flag)
+					if (hasItem)
 					{
 						Color32 qualityColor = QualityInfo.GetQualityColor(this.itemStack.itemValue.Quality);
 						value = string.Format(VX.HH(0x38D78), qualityColor.r, qualityColor.g, qualityColor.b, qualityColor.a);
 					}
 					return true;
 				case 3:
-					value = (flag ? (((float)this.itemStack.itemValue.MaxUseTimes - (float)this.itemStack.itemValue.UseTimes) / (float)this.itemStack.itemValue.MaxUseTimes).ToCultureInvariantString() : VX.HH(0x5C27));
+					value = (hasItem ? ((this.itemStack.itemValue.MaxUseTimes - this.itemStack.itemValue.UseTimes) / (float)this.itemStack.itemValue.MaxUseTimes).ToCultureInvariantString() : VX.HH(0x5C27));
 					return true;
 				case 4:
-					value = (flag ? this.itemStack.itemValue.Quality.ToString() : VX.HH(0x175E8));
+					value = (hasItem ? this.itemStack.itemValue.Quality.ToString() : VX.HH(0x175E8));
 					return true;
 				case 5:
 					value = Localization.Get(VX.HH(0x4099F), string.Empty);

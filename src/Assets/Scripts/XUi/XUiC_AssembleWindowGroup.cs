@@ -61,7 +61,6 @@ public class XUiC_AssembleWindowGroup : XUiController
 		{
 			windowManager.Close(VX.HH(0x409C5));
 		}
-		XUiC_ItemInfoWindow xuiC_ItemInfoWindow = (XUiC_ItemInfoWindow)xui.GetChildByType<XUiC_ItemInfoWindow>();
 		xui.AssembleItem.CurrentItemStackController.Selected = true;
 	}
 
@@ -71,7 +70,7 @@ public class XUiC_AssembleWindowGroup : XUiController
 		XUiM_AssembleItem assembleItem = xui.AssembleItem;
 		assembleItem.CurrentItem = null;
 		assembleItem.CurrentItemStackController = null;
-		Coroutine coroutine = GameManager.Instance.StartCoroutine(this.showCraftingLater());
+		GameManager.Instance.StartCoroutine(this.showCraftingLater());
 	}
 
 	protected IEnumerator showCraftingLater()

@@ -12,10 +12,6 @@ public class XUiC_ItemStack : XUiController
     public bool Selected;
 }
 
-public class XUiC_ItemInfoWindow : XUiController
-{
-}
-
 // Shows one part a slot child, by name; the slots past the parts are empty.
 public class XUiC_ItemPartStackGrid : XUiController
 {
