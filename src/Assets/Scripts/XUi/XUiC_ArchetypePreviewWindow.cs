@@ -43,10 +43,10 @@ public class XUiC_ArchetypePreviewWindow : XUiController
         {
             this.clothingToggle.OnPress += this.OnToggleClothing;
         }
-        XUiController xuiController = GetChildById(VX.HH(0x40833));
-        if (xuiController != null)
+        XUiController reloadButton = GetChildById(VX.HH(0x40833));
+        if (reloadButton != null)
         {
-            xuiController.OnPress += this.OnReload;
+            reloadButton.OnPress += this.OnReload;
         }
         this.archetypesWindowGroup = (windowGroup.Controller as XUiC_ArchetypesWindowGroup);
         this.archetypePreview = new ArchetypePreviewUtility(previewTexture.Size);
@@ -107,12 +107,12 @@ public class XUiC_ArchetypePreviewWindow : XUiController
     public override void Update(float _dt)
     {
         base.Update(_dt);
-        string text = ProfileSDF.CurrentProfileName();
-        if (text != this.currentProfileName)
+        string profileName = ProfileSDF.CurrentProfileName();
+        if (profileName != this.currentProfileName)
         {
-            this.archetypePreview.GeneratePreview(text);
+            this.archetypePreview.GeneratePreview(profileName);
             this.previewTexture.Texture = this.archetypePreview.RenderTexture;
-            this.currentProfileName = text;
+            this.currentProfileName = profileName;
         }
         if (this.zoom != 0f && this.archetypePreview.RenderCamera.orthographicSize != this.zoom)
         {
@@ -168,9 +168,7 @@ public class XUiC_ArchetypePreviewWindow : XUiController
     protected override void OnScrolled(OnScrollEventArgs _e)
     {
         base.OnScrolled(_e);
-        Camera renderCamera = this.archetypePreview.RenderCamera;
-        float orthographicSize = renderCamera.orthographicSize;
-        renderCamera.orthographicSize = orthographicSize + ((_e.Delta >= 0f) ? (-0.05f) : 0.05f);
+        this.archetypePreview.RenderCamera.orthographicSize += (_e.Delta >= 0f) ? -0.05f : 0.05f;
         this.archetypePreview.RenderCamera.orthographicSize = Mathf.Max(this.archetypePreview.RenderCamera.orthographicSize, 0.1f);
         this.archetypePreview.RenderCamera.orthographicSize = Mathf.Min(this.archetypePreview.RenderCamera.orthographicSize, 1f);
         this.zoom = this.archetypePreview.RenderCamera.orthographicSize;
@@ -186,8 +184,8 @@ public class XUiC_ArchetypePreviewWindow : XUiController
 
     public void UpdateSelectedArchetype()
     {
-        XUiC_ArchetypesWindowGroup xuiC_ArchetypesWindowGroup = windowGroup.Controller as XUiC_ArchetypesWindowGroup;
-        if (xuiC_ArchetypesWindowGroup != null)
+        XUiC_ArchetypesWindowGroup archetypesGroup = windowGroup.Controller as XUiC_ArchetypesWindowGroup;
+        if (archetypesGroup != null)
         {
             this.archetypePreview.GeneratePreview(this.xui.selectedArchetype);
             this.archetypePreview.RenderCamera.orthographicSize = this.zoom;

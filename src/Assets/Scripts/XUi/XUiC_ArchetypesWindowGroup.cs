@@ -40,39 +40,39 @@ public class XUiC_ArchetypesWindowGroup : XUiController
     {
         base.Init();
         ArchetypePreviewWindow = (XUiC_ArchetypePreviewWindow)GetChildByType<XUiC_ArchetypePreviewWindow>();
-        XUiController childByType = GetChildByType<XUiC_SlotSelector>();
-        if (childByType != null)
+        XUiController slotController = GetChildByType<XUiC_SlotSelector>();
+        if (slotController != null)
         {
-            this.slotSelector = (childByType as XUiC_SlotSelector);
+            this.slotSelector = (slotController as XUiC_SlotSelector);
             slotSelector.OnSelectedSlotChanged += this.OnSlotChanged;
         }
-        XUiController childByType2 = GetChildByType<XUiC_LayerSelector>();
-        if (childByType2 != null)
+        XUiController layerController = GetChildByType<XUiC_LayerSelector>();
+        if (layerController != null)
         {
-            this.layerSelector = (childByType2 as XUiC_LayerSelector);
+            this.layerSelector = (layerController as XUiC_LayerSelector);
             layerSelector.OnSelectedLayerChanged += this.OnLayerChanged;
         }
-        XUiController childById = GetChildById(VX.HH(0x40848));
-        if (childById != null && childById is XUiC_Selector)
+        XUiController indexController = GetChildById(VX.HH(0x40848));
+        if (indexController != null && indexController is XUiC_Selector)
         {
-            this.indexSelector = (childById as XUiC_Selector);
+            this.indexSelector = (indexController as XUiC_Selector);
             indexSelector.OnSelectedIndexChanged += this.OnIndexChanged;
         }
-        XUiController childByType3 = GetChildByType<XUiC_ColorPicker>();
-        if (childByType3 != null)
+        XUiController colorController = GetChildByType<XUiC_ColorPicker>();
+        if (colorController != null)
         {
-            this.colorPicker = (childByType3 as XUiC_ColorPicker);
+            this.colorPicker = (colorController as XUiC_ColorPicker);
             colorPicker.OnSelectedColorChanged += this.OnColorChanged;
         }
-        XUiController childById2 = GetChildById(VX.HH(0x40867));
-        if (childById2 != null && childById2.ViewComponent is XUiV_Label)
+        XUiController slotNameController = GetChildById(VX.HH(0x40867));
+        if (slotNameController != null && slotNameController.ViewComponent is XUiV_Label)
         {
-            this.slotNameLabel = (childById2.ViewComponent as XUiV_Label);
+            this.slotNameLabel = (slotNameController.ViewComponent as XUiV_Label);
         }
-        XUiController childById3 = GetChildById(VX.HH(0x40878));
-        if (childById3 != null && childById3.ViewComponent is XUiV_Label)
+        XUiController textureNameController = GetChildById(VX.HH(0x40878));
+        if (textureNameController != null && textureNameController.ViewComponent is XUiV_Label)
         {
-            this.textureNameLabel = (childById3.ViewComponent as XUiV_Label);
+            this.textureNameLabel = (textureNameController.ViewComponent as XUiV_Label);
         }
     }
 
@@ -108,19 +108,19 @@ public class XUiC_ArchetypesWindowGroup : XUiController
 
     private void OnColorChanged(UnityEngine.Color _color)
     {
-        bool flag = false;
+        bool foundPreviewSlot = false;
         if (ArchetypePreviewWindow.archetypePreview.ShowClothing)
         {
             for (int i = 0; i < xui.selectedArchetype.PreviewSlots.Count; i++)
             {
                 if (this.selectedSlot == (int)xui.selectedArchetype.PreviewSlots[i].EquipmentSlot && this.selectedLayer == (int)xui.selectedArchetype.PreviewSlots[i].EquipmentLayer && this.selectedIndex < xui.selectedArchetype.PreviewSlots[i].Colors.Count)
                 {
-                    flag = true;
-                    string text = xui.selectedArchetype.PreviewSlots[i].Colors[this.selectedIndex];
+                    foundPreviewSlot = true;
+                    string colorName = xui.selectedArchetype.PreviewSlots[i].Colors[this.selectedIndex];
                     bool namedColor = false;
-                    if (text != null)
+                    if (colorName != null)
                     {
-                        int num;
+                        int colorKey;
                         if (previewColorKeys == null)
                         {
                             Dictionary<string, int> dictionary = new Dictionary<string, int>(4);
@@ -130,9 +130,9 @@ public class XUiC_ArchetypesWindowGroup : XUiController
                             dictionary.Add(VX.HH(0x14A84), 2);
                             previewColorKeys = dictionary;
                         }
-                        if (previewColorKeys.TryGetValue(text, out num))
+                        if (previewColorKeys.TryGetValue(colorName, out colorKey))
                         {
-                            switch (num)
+                            switch (colorKey)
                             {
                                 case 0:
                                     xui.selectedArchetype.SkinColor = _color;
@@ -158,17 +158,17 @@ public class XUiC_ArchetypesWindowGroup : XUiController
                 }
             }
         }
-        if (!flag)
+        if (!foundPreviewSlot)
         {
             for (int j = 0; j < xui.selectedArchetype.BaseSlots.Count; j++)
             {
                 if (this.selectedSlot == (int)xui.selectedArchetype.BaseSlots[j].EquipmentSlot && this.selectedLayer == (int)xui.selectedArchetype.BaseSlots[j].EquipmentLayer && this.selectedIndex < xui.selectedArchetype.BaseSlots[j].Colors.Count)
                 {
-                    string text3 = xui.selectedArchetype.BaseSlots[j].Colors[this.selectedIndex];
+                    string colorName = xui.selectedArchetype.BaseSlots[j].Colors[this.selectedIndex];
                     bool namedColor = false;
-                    if (text3 != null)
+                    if (colorName != null)
                     {
-                        int num;
+                        int colorKey;
                         if (baseColorKeys == null)
                         {
                             Dictionary<string, int> dictionary = new Dictionary<string, int>(4);
@@ -178,9 +178,9 @@ public class XUiC_ArchetypesWindowGroup : XUiController
                             dictionary.Add(VX.HH(0x14A84), 2);
                             baseColorKeys = dictionary;
                         }
-                        if (baseColorKeys.TryGetValue(text3, out num))
+                        if (baseColorKeys.TryGetValue(colorName, out colorKey))
                         {
-                            switch (num)
+                            switch (colorKey)
                             {
                                 case 0:
                                     xui.selectedArchetype.SkinColor = _color;
@@ -199,8 +199,8 @@ public class XUiC_ArchetypesWindowGroup : XUiController
                     }
                     if (!namedColor)
                     {
-                        Color32 color2 = _color;
-                        xui.selectedArchetype.BaseSlots[j].Colors[this.selectedIndex] = string.Format(VX.HH(0x38D78), color2.r, color2.g, color2.b, 255);
+                        Color32 color = _color;
+                        xui.selectedArchetype.BaseSlots[j].Colors[this.selectedIndex] = string.Format(VX.HH(0x38D78), color.r, color.g, color.b, 255);
                     }
                     break;
                 }
@@ -239,8 +239,8 @@ public class XUiC_ArchetypesWindowGroup : XUiController
             {
                 if (this.selectedSlot == (int)xui.selectedArchetype.PreviewSlots[i].EquipmentSlot && this.selectedLayer == (int)xui.selectedArchetype.PreviewSlots[i].EquipmentLayer && this.selectedIndex < xui.selectedArchetype.PreviewSlots[i].Colors.Count)
                 {
-                    string text = xui.selectedArchetype.PreviewSlots[i].Colors[this.selectedIndex];
-                    colorPicker.SelectedColor = getColorFromString(text, xui.selectedArchetype.HairColor, xui.selectedArchetype.EyeColor, xui.selectedArchetype.SkinColor);
+                    string colorName = xui.selectedArchetype.PreviewSlots[i].Colors[this.selectedIndex];
+                    colorPicker.SelectedColor = getColorFromString(colorName, xui.selectedArchetype.HairColor, xui.selectedArchetype.EyeColor, xui.selectedArchetype.SkinColor);
                     return;
                 }
             }
@@ -249,8 +249,8 @@ public class XUiC_ArchetypesWindowGroup : XUiController
         {
             if (this.selectedSlot == (int)xui.selectedArchetype.BaseSlots[j].EquipmentSlot && this.selectedLayer == (int)xui.selectedArchetype.BaseSlots[j].EquipmentLayer && this.selectedIndex < xui.selectedArchetype.BaseSlots[j].Colors.Count)
             {
-                string text2 = xui.selectedArchetype.BaseSlots[j].Colors[this.selectedIndex];
-                colorPicker.SelectedColor = getColorFromString(text2, xui.selectedArchetype.HairColor, xui.selectedArchetype.EyeColor, xui.selectedArchetype.SkinColor);
+                string colorName = xui.selectedArchetype.BaseSlots[j].Colors[this.selectedIndex];
+                colorPicker.SelectedColor = getColorFromString(colorName, xui.selectedArchetype.HairColor, xui.selectedArchetype.EyeColor, xui.selectedArchetype.SkinColor);
                 return;
             }
         }
@@ -258,48 +258,47 @@ public class XUiC_ArchetypesWindowGroup : XUiController
 
     private void UpdateLabels()
     {
-        string txt = VX.HH(0x1436);
-        string txt2 = VX.HH(0x1436);
-        bool flag = false;
+        string slotName = VX.HH(0x1436);
+        string textureName = VX.HH(0x1436);
+        bool foundPreviewSlot = false;
         if (ArchetypePreviewWindow.archetypePreview.ShowClothing)
         {
             for (int i = 0; i < xui.selectedArchetype.PreviewSlots.Count; i++)
             {
                 if (this.selectedSlot == (int)xui.selectedArchetype.PreviewSlots[i].EquipmentSlot && this.selectedLayer == (int)xui.selectedArchetype.PreviewSlots[i].EquipmentLayer)
                 {
-                    flag = true;
-                    txt = xui.selectedArchetype.PreviewSlots[i].Name;
+                    foundPreviewSlot = true;
+                    slotName = xui.selectedArchetype.PreviewSlots[i].Name;
                     if (this.selectedIndex < xui.selectedArchetype.PreviewSlots[i].Textures.Count)
                     {
-                        txt2 = xui.selectedArchetype.PreviewSlots[i].Textures[this.selectedIndex];
+                        textureName = xui.selectedArchetype.PreviewSlots[i].Textures[this.selectedIndex];
                     }
                 }
             }
         }
-        if (!flag)
+        if (!foundPreviewSlot)
         {
             for (int j = 0; j < xui.selectedArchetype.BaseSlots.Count; j++)
             {
                 if (this.selectedSlot == (int)xui.selectedArchetype.BaseSlots[j].EquipmentSlot && this.selectedLayer == (int)xui.selectedArchetype.BaseSlots[j].EquipmentLayer)
                 {
-                    txt = xui.selectedArchetype.BaseSlots[j].Name;
+                    slotName = xui.selectedArchetype.BaseSlots[j].Name;
                     if (this.selectedIndex < xui.selectedArchetype.BaseSlots[j].Textures.Count)
                     {
-                        txt2 = xui.selectedArchetype.BaseSlots[j].Textures[this.selectedIndex];
+                        textureName = xui.selectedArchetype.BaseSlots[j].Textures[this.selectedIndex];
                     }
                 }
             }
         }
-        this.slotNameLabel.Text = txt;
-        this.textureNameLabel.Text = txt2;
+        this.slotNameLabel.Text = slotName;
+        this.textureNameLabel.Text = textureName;
     }
 
     protected static UnityEngine.Color getColorFromString(string color, UnityEngine.Color hairColor, UnityEngine.Color eyeColor, UnityEngine.Color skinColor)
     {
-        string text = color;
-        if (text != null)
+        if (color != null)
         {
-            int num;
+            int colorKey;
             if (namedColorKeys == null)
             {
                 Dictionary<string, int> dictionary = new Dictionary<string, int>(7);
@@ -312,9 +311,9 @@ public class XUiC_ArchetypesWindowGroup : XUiController
                 dictionary.Add(VX.HH(0x14A84), 3);
                 namedColorKeys = dictionary;
             }
-            if (namedColorKeys.TryGetValue(text, out num))
+            if (namedColorKeys.TryGetValue(color, out colorKey))
             {
-                switch (num)
+                switch (colorKey)
                 {
                     case 0:
                         return UnityEngine.Color.white;
@@ -344,11 +343,10 @@ public class XUiC_ArchetypesWindowGroup : XUiController
         {
             return UnityEngine.Color.white;
         }
-        string text = color.Replace(VX.HH(0x34141), string.Empty).Replace(VX.HH(0x13F8), string.Empty);
-        byte b = byte.Parse(text.Substring(0, 2), NumberStyles.HexNumber);
-        byte b2 = byte.Parse(text.Substring(2, 2), NumberStyles.HexNumber);
-        byte b3 = byte.Parse(text.Substring(4, 2), NumberStyles.HexNumber);
-        byte a = byte.MaxValue;
-        return new Color32(b, b2, b3, a);
+        string hex = color.Replace(VX.HH(0x34141), string.Empty).Replace(VX.HH(0x13F8), string.Empty);
+        byte r = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber);
+        byte g = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber);
+        byte b = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber);
+        return new Color32(r, g, b, byte.MaxValue);
     }
 }
