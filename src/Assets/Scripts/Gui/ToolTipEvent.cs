@@ -1,5 +1,3 @@
-using System;
-
 public delegate void ToolTipEventHandler(object _parameter);
 
 public class ToolTipEvent
@@ -8,19 +6,15 @@ public class ToolTipEvent
 
     private object parameter;
 
-    public ToolTipEvent()
-    {
-    }
-
     public event ToolTipEventHandler EventHandler
     {
         add
         {
-            this.listeners = (ToolTipEventHandler)Delegate.Combine(this.listeners, value);
+            this.listeners += value;
         }
         remove
         {
-            this.listeners = (ToolTipEventHandler)Delegate.Remove(this.listeners, value);
+            this.listeners -= value;
         }
     }
 

@@ -12,17 +12,17 @@ public class NGuiWdwCheckingVersion : MonoBehaviour, INGuiButtonOnClick
     {
         _MainMenu = GetComponentInParent<MainMenuMono>();
         windowManager = GetComponentInParent<GUIWindowManager>();
-        NGUIWindowManager nguimng = (NGUIWindowManager)GetComponentInParent<NGUIWindowManager>();
+        NGUIWindowManager nguimng = GetComponentInParent<NGUIWindowManager>();
         Transform windowTransform = nguimng.GetWindow(EnumNGUIWindow.CheckingVersion);
 
         btnOK = windowTransform.Find("BtnOK");
-        if ((bool)btnOK)
+        if (btnOK)
         {
             btnOK.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
         }
 
         hyperlinkURL = windowTransform.Find("HyperlinkURL");
-        if ((bool)hyperlinkURL)
+        if (hyperlinkURL)
         {
             hyperlinkURL.GetComponent<NGuiButtonWWW>().url = Constants.cURLHelp;
         }

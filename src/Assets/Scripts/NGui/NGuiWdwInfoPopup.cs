@@ -41,7 +41,7 @@ public class NGuiWdwInfoPopup : SingletonMonoBehaviour<NGuiWdwInfoPopup>
     {
         get
         {
-            return (!(this.uiHeader != null)) ? string.Empty : this.uiHeader.text;
+            return (this.uiHeader != null) ? this.uiHeader.text : string.Empty;
         }
         set
         {
@@ -58,7 +58,7 @@ public class NGuiWdwInfoPopup : SingletonMonoBehaviour<NGuiWdwInfoPopup>
     {
         get
         {
-            return (!(this.uiContent != null)) ? string.Empty : this.uiContent.text;
+            return (this.uiContent != null) ? this.uiContent.text : string.Empty;
         }
         set
         {
@@ -120,7 +120,7 @@ public class NGuiWdwInfoPopup : SingletonMonoBehaviour<NGuiWdwInfoPopup>
         this.gameManager = (UnityEngine.Object.FindObjectOfType(typeof(GameManager)) as GameManager);
         this.uiHeader.text = _header;
         this.uiContent.text = _content;
-        this.uiContent.trueTypeFont = ((!this.UseHeaderFontForContent) ? this.trueTypeFontContent : this.trueTypeFontHeader);
+        this.uiContent.trueTypeFont = this.UseHeaderFontForContent ? this.trueTypeFontHeader : this.trueTypeFontContent;
         if (this.uiContent.text.EndsWith("\n"))
         {
             this.uiContent.text = this.uiContent.text.Substring(0, this.uiContent.text.Length - 1);
@@ -130,16 +130,16 @@ public class NGuiWdwInfoPopup : SingletonMonoBehaviour<NGuiWdwInfoPopup>
         base.GetComponent<UIPanel>().alpha = 0f;
         this.isWaitingToShow = true;
         this.isActive = false;
-        this.timeToShow = Time.realtimeSinceStartup + 0.6f;
+        this.timeToShow = Time.realtimeSinceStartup + TimeToDisplay;
     }
 
     private void ShowNow()
     {
         this.isActive = true;
-        TweenAlpha component = base.GetComponent<TweenAlpha>();
-        component.enabled = true;
-        component.ResetToBeginning();
-        component.Play(true);
+        TweenAlpha tween = base.GetComponent<TweenAlpha>();
+        tween.enabled = true;
+        tween.ResetToBeginning();
+        tween.Play(true);
     }
 
     public void Hide()
@@ -173,25 +173,25 @@ public class NGuiWdwInfoPopup : SingletonMonoBehaviour<NGuiWdwInfoPopup>
             this.uiContent.transform.localPosition = new Vector3(12f, -8f, this.uiContent.transform.localPosition.z);
         }
         Vector3 localPosition = this.uiHeader.transform.localPosition;
-        int num = this.uiContent.height + (int)this.uiContent.transform.localPosition.y * -1 + 10;
-        int num2 = (this.uiContent.width <= this.uiHeader.width) ? (this.uiHeader.width + 32) : (this.uiContent.width + (int)this.uiContent.transform.localPosition.x * 2 + 4);
+        int height = this.uiContent.height + (int)this.uiContent.transform.localPosition.y * -1 + 10;
+        int width = (this.uiContent.width <= this.uiHeader.width) ? (this.uiHeader.width + 32) : (this.uiContent.width + (int)this.uiContent.transform.localPosition.x * 2 + 4);
         if (this.uiHeader.text == null || this.uiHeader.text.Length == 0 || this.uiHeader.text.Equals(string.Empty))
         {
-            num += (int)this.uiContent.transform.localPosition.y + 8;
-            num2 -= 6;
+            height += (int)this.uiContent.transform.localPosition.y + 8;
+            width -= 6;
         }
         else if (this.uiContent.text == null || this.uiContent.text.Length == 0 || this.uiContent.text.Equals(string.Empty))
         {
-            num = this.uiHeader.height + 10;
-            num2 = this.uiHeader.width + 16;
+            height = this.uiHeader.height + 10;
+            width = this.uiHeader.width + 16;
             localPosition.y = -19f;
         }
-        this.uiBackground.width = num2;
-        this.uiBackground.height = num;
+        this.uiBackground.width = width;
+        this.uiBackground.height = height;
         this.uiDivider.gameObject.SetActive(this.uiHeader.text.Length > 0 && this.uiContent.text.Length > 0);
-        this.uiDivider.width = num2 - (int)this.uiDivider.transform.localPosition.x * 2;
-        localPosition.x = (float)num2 * 0.5f;
-        this.uiHeader.transform.localPosition = new Vector3(localPosition.x, localPosition.y, localPosition.z);
+        this.uiDivider.width = width - (int)this.uiDivider.transform.localPosition.x * 2;
+        localPosition.x = width * 0.5f;
+        this.uiHeader.transform.localPosition = localPosition;
     }
 
     protected void UpdatePosition()
@@ -203,16 +203,16 @@ public class NGuiWdwInfoPopup : SingletonMonoBehaviour<NGuiWdwInfoPopup>
         else
         {
             Vector2 mousePosition = this.playerUI.uiCamera.GetMousePosition();
-            base.transform.localPosition = new Vector3((mousePosition.x - (float)(Screen.width / 2) + 32f) * this.GetPixelRatioFactor(), (mousePosition.y - (float)(Screen.height / 2) - 32f) * this.GetPixelRatioFactor(), -50f);
-            float num = this.uiBackground.width + base.transform.localPosition.x;
-            float num2 = base.transform.localPosition.y - (float)this.uiBackground.height;
-            if (num > (float)(Screen.width / 2))
+            base.transform.localPosition = new Vector3((mousePosition.x - Screen.width / 2 + 32f) * this.GetPixelRatioFactor(), (mousePosition.y - Screen.height / 2 - 32f) * this.GetPixelRatioFactor(), -50f);
+            float right = this.uiBackground.width + base.transform.localPosition.x;
+            float bottom = base.transform.localPosition.y - this.uiBackground.height;
+            if (right > Screen.width / 2)
             {
-                base.transform.localPosition = new Vector3(base.transform.localPosition.x - (float)this.uiBackground.width * base.transform.localScale.y, base.transform.localPosition.y, base.transform.localPosition.z);
+                base.transform.localPosition = new Vector3(base.transform.localPosition.x - this.uiBackground.width * base.transform.localScale.y, base.transform.localPosition.y, base.transform.localPosition.z);
             }
-            if (num2 < (float)(-(float)(Screen.height / 2)))
+            if (bottom < -(Screen.height / 2))
             {
-                base.transform.localPosition = new Vector3(base.transform.localPosition.x, base.transform.localPosition.y + (float)this.uiBackground.height * base.transform.localScale.y, base.transform.localPosition.z);
+                base.transform.localPosition = new Vector3(base.transform.localPosition.x, base.transform.localPosition.y + this.uiBackground.height * base.transform.localScale.y, base.transform.localPosition.z);
             }
         }
     }

@@ -38,8 +38,8 @@ public class NGuiWdwNewGame : MonoBehaviour, IGamePrefsChangedListener, INGuiBut
     protected void Awake()
     {
         this.gui = base.GetComponentInParent<GUIWindowManager>();
-        NGUIWindowManager componentInParent = base.GetComponentInParent<NGUIWindowManager>();
-        Transform window = componentInParent.GetWindow(EnumNGUIWindow.NewGame);
+        NGUIWindowManager nguiWindowManager = base.GetComponentInParent<NGUIWindowManager>();
+        Transform window = nguiWindowManager.GetWindow(EnumNGUIWindow.NewGame);
         this.startButton = window.Find("StartButton");
         if (this.startButton)
         {

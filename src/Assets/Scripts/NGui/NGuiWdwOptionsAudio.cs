@@ -62,25 +62,25 @@ public class NGuiWdwOptionsAudio : MonoBehaviour, INGuiButtonOnClick
     protected void Awake()
     {
         this.gui = base.GetComponentInParent<GUIWindowManager>();
-        NGUIWindowManager componentInParent = base.GetComponentInParent<NGUIWindowManager>();
-        Transform window = componentInParent.GetWindow(EnumNGUIWindow.OptionsAudio);
+        NGUIWindowManager nguiWindowManager = base.GetComponentInParent<NGUIWindowManager>();
+        Transform window = nguiWindowManager.GetWindow(EnumNGUIWindow.OptionsAudio);
         this.gui.GetWindow(EnumNGUIWindow.OptionsAudio.ToString()).openWindowOnClose = EnumNGUIWindow.OptionsSelect.ToString();
-        this.closeButton = window.Find("CloseButton").transform;
+        this.closeButton = window.Find("CloseButton");
         if (this.closeButton != null)
         {
             this.closeButton.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
         }
-        this.okButton = window.Find("OkButton").transform;
+        this.okButton = window.Find("OkButton");
         if (this.okButton != null)
         {
             this.okButton.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
         }
-        this.applyButton = window.Find("ApplyButton").transform;
+        this.applyButton = window.Find("ApplyButton");
         if (this.applyButton != null)
         {
             this.applyButton.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
         }
-        this.defaultsButton = window.Find("DefaultsButton").transform;
+        this.defaultsButton = window.Find("DefaultsButton");
         if (this.defaultsButton != null)
         {
             this.defaultsButton.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
@@ -101,22 +101,22 @@ public class NGuiWdwOptionsAudio : MonoBehaviour, INGuiButtonOnClick
         this.sldVoiceAudio = window.Find("SldVoiceAudio").GetComponent<UISlider>();
         this.sldVoiceAudio.numberOfSteps = 0;
         this.chkVoiceChat = window.Find("ChkVoiceChat").GetComponent<UICheckbox>();
-        EventDelegate.Add(this.sldOverallAudio.onChange, new EventDelegate.Callback(this.OnSliderOverallAudioChange));
-        EventDelegate.Add(this.sldAmbientAudio.onChange, new EventDelegate.Callback(this.OnSliderAmbientAudioChange));
-        EventDelegate.Add(this.sldMusicAudio.onChange, new EventDelegate.Callback(this.OnSliderMusicAudioChange));
-        EventDelegate.Add(this.sldMicAudio.onChange, new EventDelegate.Callback(this.OnSliderMicAudioChange));
-        EventDelegate.Add(this.sldVoiceAudio.onChange, new EventDelegate.Callback(this.OnSliderVoiceAudioChange));
-        this.chkVoiceChat.onStateChange += new UICheckbox.OnStateChange(this.OnVoiceChatEnableChange);
+        EventDelegate.Add(this.sldOverallAudio.onChange, this.OnSliderOverallAudioChange);
+        EventDelegate.Add(this.sldAmbientAudio.onChange, this.OnSliderAmbientAudioChange);
+        EventDelegate.Add(this.sldMusicAudio.onChange, this.OnSliderMusicAudioChange);
+        EventDelegate.Add(this.sldMicAudio.onChange, this.OnSliderMicAudioChange);
+        EventDelegate.Add(this.sldVoiceAudio.onChange, this.OnSliderVoiceAudioChange);
+        this.chkVoiceChat.onStateChange += this.OnVoiceChatEnableChange;
     }
 
     protected void OnDestroy()
     {
-        bool flag = EventDelegate.Remove(this.sldOverallAudio.onChange, new EventDelegate.Callback(this.OnSliderOverallAudioChange));
-        bool flag2 = EventDelegate.Remove(this.sldAmbientAudio.onChange, new EventDelegate.Callback(this.OnSliderAmbientAudioChange));
-        EventDelegate.Remove(this.sldMusicAudio.onChange, new EventDelegate.Callback(this.OnSliderMusicAudioChange));
-        bool flag3 = EventDelegate.Remove(this.sldMicAudio.onChange, new EventDelegate.Callback(this.OnSliderMicAudioChange));
-        bool flag4 = EventDelegate.Remove(this.sldVoiceAudio.onChange, new EventDelegate.Callback(this.OnSliderVoiceAudioChange));
-        this.chkVoiceChat.onStateChange -= new UICheckbox.OnStateChange(this.OnVoiceChatEnableChange);
+        EventDelegate.Remove(this.sldOverallAudio.onChange, this.OnSliderOverallAudioChange);
+        EventDelegate.Remove(this.sldAmbientAudio.onChange, this.OnSliderAmbientAudioChange);
+        EventDelegate.Remove(this.sldMusicAudio.onChange, this.OnSliderMusicAudioChange);
+        EventDelegate.Remove(this.sldMicAudio.onChange, this.OnSliderMicAudioChange);
+        EventDelegate.Remove(this.sldVoiceAudio.onChange, this.OnSliderVoiceAudioChange);
+        this.chkVoiceChat.onStateChange -= this.OnVoiceChatEnableChange;
     }
 
     protected void OnEnable()
@@ -133,8 +133,8 @@ public class NGuiWdwOptionsAudio : MonoBehaviour, INGuiButtonOnClick
         this.currentMicAudio = this.cachedMicAudio;
         this.currentVoiceAudio = this.cachedVoiceAudio;
         this.currentVoiceChatEnable = this.cachedVoiceChatEnable;
-        bool flag = GameManager.Instance.World == null;
-        float alpha = (!flag) ? 0.35f : 1f;
+        bool notInGame = GameManager.Instance.World == null;
+        float alpha = notInGame ? 1f : 0.35f;
         this.RefreshInfo();
         this.sldOverallAudio.value = this.cachedOverallAudio;
         this.sldAmbientAudio.value = this.cachedAmbientAudio;
@@ -142,12 +142,12 @@ public class NGuiWdwOptionsAudio : MonoBehaviour, INGuiButtonOnClick
         this.sldMicAudio.value = this.cachedMicAudio;
         this.sldVoiceAudio.value = this.cachedVoiceAudio;
         this.chkVoiceChat.isChecked = this.cachedVoiceChatEnable;
-        this.sldMicAudio.transform.GetComponent<BoxCollider>().enabled = flag;
-        this.sldMicAudio.thumb.GetComponent<UISprite>().enabled = flag;
-        this.sldVoiceAudio.transform.GetComponent<BoxCollider>().enabled = flag;
-        this.sldVoiceAudio.thumb.GetComponent<UISprite>().enabled = flag;
-        this.chkVoiceChat.transform.GetComponent<BoxCollider>().enabled = flag;
-        this.chkVoiceChat.enabled = flag;
+        this.sldMicAudio.transform.GetComponent<BoxCollider>().enabled = notInGame;
+        this.sldMicAudio.thumb.GetComponent<UISprite>().enabled = notInGame;
+        this.sldVoiceAudio.transform.GetComponent<BoxCollider>().enabled = notInGame;
+        this.sldVoiceAudio.thumb.GetComponent<UISprite>().enabled = notInGame;
+        this.chkVoiceChat.transform.GetComponent<BoxCollider>().enabled = notInGame;
+        this.chkVoiceChat.enabled = notInGame;
         this.sldMicAudio.alpha = alpha;
         this.sldVoiceAudio.alpha = alpha;
         this.chkVoiceChat.transform.GetComponent<UIButton>().enabled = false;
@@ -251,7 +251,7 @@ public class NGuiWdwOptionsAudio : MonoBehaviour, INGuiButtonOnClick
         }
         if (_t == this.defaultsButton)
         {
-            bool flag = GameOptionsManager.ResetGameOptions(GameOptionsManager.ResetType.Audio);
+            GameOptionsManager.ResetGameOptions(GameOptionsManager.ResetType.Audio);
             this.OnEnable();
             this.SaveChanges();
             return;
