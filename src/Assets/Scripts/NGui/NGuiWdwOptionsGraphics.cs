@@ -289,28 +289,28 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 		playerUI = GetComponentInParent<LocalPlayerUI>();
 		windowManager.GetWindow(EnumNGUIWindow.OptionsGraphics.ToString()).openWindowOnClose = EnumNGUIWindow.OptionsSelect.ToString();
 		Transform window = nguiWindowManager.GetWindow(EnumNGUIWindow.OptionsGraphics);
-		btnOk = window.Find(A.VX.HH(358078)).transform;
-		if ((bool)btnOk)
+		btnOk = window.Find(A.VX.HH(358078));
+		if (btnOk)
 		{
 			btnOk.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
 		}
-		btnCancel = window.Find(A.VX.HH(355534)).transform;
-		if ((bool)btnCancel)
+		btnCancel = window.Find(A.VX.HH(355534));
+		if (btnCancel)
 		{
 			btnCancel.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
 		}
-		btnApply = window.Find(A.VX.HH(358089)).transform;
-		if ((bool)btnApply)
+		btnApply = window.Find(A.VX.HH(358089));
+		if (btnApply)
 		{
 			btnApply.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
 		}
-		btnDefaults = window.Find(A.VX.HH(358106)).transform;
-		if ((bool)btnDefaults)
+		btnDefaults = window.Find(A.VX.HH(358106));
+		if (btnDefaults)
 		{
 			btnDefaults.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
 		}
-		btnPreset = window.Find(A.VX.HH(359507)).transform;
-		if ((bool)btnPreset)
+		btnPreset = window.Find(A.VX.HH(359507));
+		if (btnPreset)
 		{
 			btnPreset.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
 		}
@@ -387,29 +387,29 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 			popupVsync.items.Add(item);
 		}
 		popupAA.items.Clear();
-		foreach (string item2 in aaNames)
+		foreach (string item in aaNames)
 		{
-			popupAA.items.Add(item2);
+			popupAA.items.Add(item);
 		}
 		popupShadowDistance.items.Clear();
-		foreach (string item3 in shadowDistanceNames)
+		foreach (string item in shadowDistanceNames)
 		{
-			popupShadowDistance.items.Add(item3);
+			popupShadowDistance.items.Add(item);
 		}
 		popupTextureQuality.items.Clear();
-		foreach (string item4 in textureQualityNames)
+		foreach (string item in textureQualityNames)
 		{
-			popupTextureQuality.items.Add(item4);
+			popupTextureQuality.items.Add(item);
 		}
 		Transform warningTransform = window.Find(A.VX.HH(360760));
-		if ((bool)warningTransform)
+		if (warningTransform)
 		{
 			labelTextureWarning = warningTransform.GetComponent<UILabel>();
 		}
 		popupUMATextureQuality.items.Clear();
-		foreach (string item5 in umaTextureQualityNames)
+		foreach (string item in umaTextureQualityNames)
 		{
-			popupUMATextureQuality.items.Add(item5);
+			popupUMATextureQuality.items.Add(item);
 		}
 		popupReflectionQuality.items.Clear();
 		for (int i = 0; i < reflectionQualityNames.Length; i++)
@@ -454,7 +454,7 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 		sliderViewDistance.value = (float)(viewDistance - 5) / 7f;
 		customViewDistance = GamePrefs.GetInt(EnumGamePrefs.OptionsViewDistance) > 12 || GamePrefs.GetInt(EnumGamePrefs.OptionsViewDistance) < 5;
 		fieldOfView = GamePrefs.GetInt(EnumGamePrefs.OptionsFieldOfView);
-		sliderFieldOfView.value = ((float)fieldOfView - (float)Constants.cMinCameraFieldOfView) / (Constants.cMaxCameraFieldOfView - Constants.cMinCameraFieldOfView);
+		sliderFieldOfView.value = ((float)fieldOfView - Constants.cMinCameraFieldOfView) / (Constants.cMaxCameraFieldOfView - Constants.cMinCameraFieldOfView);
 		lodDistance = GamePrefs.GetFloat(EnumGamePrefs.OptionsLODDistance);
 		sliderLODDistance.value = lodDistance;
 		labelLODDistanceValue.text = string.Format(A.VX.HH(219160), (int)(sliderLODDistance.value * 100f));
@@ -530,16 +530,16 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 		if (customTextureQuality && textureQualityNames.Length == textureQualityCount)
 		{
 			popupTextureQuality.items.Clear();
-			string[] names2 = new string[textureQualityNames.Length + 1];
+			string[] names = new string[textureQualityNames.Length + 1];
 			for (int j = 0; j < textureQualityNames.Length; j++)
 			{
-				names2[j] = textureQualityNames[j];
+				names[j] = textureQualityNames[j];
 			}
-			names2[textureQualityNames.Length] = A.VX.HH(360830) + GamePrefs.GetInt(EnumGamePrefs.OptionsTextureQuality);
-			textureQualityNames = names2;
-			foreach (string item2 in textureQualityNames)
+			names[textureQualityNames.Length] = A.VX.HH(360830) + GamePrefs.GetInt(EnumGamePrefs.OptionsTextureQuality);
+			textureQualityNames = names;
+			foreach (string item in textureQualityNames)
 			{
-				popupTextureQuality.items.Add(item2);
+				popupTextureQuality.items.Add(item);
 			}
 			popupTextureQuality.value = A.VX.HH(360830) + GamePrefs.GetInt(EnumGamePrefs.OptionsTextureQuality);
 		}
@@ -554,16 +554,16 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 		if (customReflectionQuality && reflectionQualityNames.Length == reflectionQualityCount)
 		{
 			popupReflectionQuality.items.Clear();
-			string[] names3 = new string[reflectionQualityNames.Length + 1];
+			string[] names = new string[reflectionQualityNames.Length + 1];
 			for (int i = 0; i < reflectionQualityNames.Length; i++)
 			{
-				names3[i] = reflectionQualityNames[i];
+				names[i] = reflectionQualityNames[i];
 			}
-			names3[reflectionQualityNames.Length] = A.VX.HH(360849);
-			reflectionQualityNames = names3;
-			foreach (string item3 in reflectionQualityNames)
+			names[reflectionQualityNames.Length] = A.VX.HH(360849);
+			reflectionQualityNames = names;
+			foreach (string item in reflectionQualityNames)
 			{
-				popupReflectionQuality.items.Add(item3);
+				popupReflectionQuality.items.Add(item);
 			}
 			popupReflectionQuality.value = A.VX.HH(360849);
 		}
@@ -577,16 +577,16 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 		{
 			customTreeQualityValue = GamePrefs.GetInt(EnumGamePrefs.OptionsTreeQuality);
 			popupTreeQuality.items.Clear();
-			string[] names4 = new string[treeQualityNames.Length + 1];
+			string[] names = new string[treeQualityNames.Length + 1];
 			for (int i = 0; i < treeQualityNames.Length; i++)
 			{
-				names4[i] = treeQualityNames[i];
+				names[i] = treeQualityNames[i];
 			}
-			names4[treeQualityNames.Length] = A.VX.HH(360819) + GamePrefs.GetInt(EnumGamePrefs.OptionsTreeQuality);
-			treeQualityNames = names4;
-			foreach (string item4 in treeQualityNames)
+			names[treeQualityNames.Length] = A.VX.HH(360819) + GamePrefs.GetInt(EnumGamePrefs.OptionsTreeQuality);
+			treeQualityNames = names;
+			foreach (string item in treeQualityNames)
 			{
-				popupTreeQuality.items.Add(item4);
+				popupTreeQuality.items.Add(item);
 			}
 			popupTreeQuality.value = A.VX.HH(360819) + GamePrefs.GetInt(EnumGamePrefs.OptionsTreeQuality);
 		}
@@ -599,16 +599,16 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 		{
 			customGrassDistanceValue = GamePrefs.GetInt(EnumGamePrefs.OptionsGrassDistance);
 			popupGrassDistance.items.Clear();
-			string[] names5 = new string[grassDistanceNames.Length + 1];
+			string[] names = new string[grassDistanceNames.Length + 1];
 			for (int i = 0; i < grassDistanceNames.Length; i++)
 			{
-				names5[i] = grassDistanceNames[i];
+				names[i] = grassDistanceNames[i];
 			}
-			names5[grassDistanceNames.Length] = A.VX.HH(360819) + GamePrefs.GetInt(EnumGamePrefs.OptionsGrassDistance) + A.VX.HH(276191);
-			grassDistanceNames = names5;
-			foreach (string item5 in grassDistanceNames)
+			names[grassDistanceNames.Length] = A.VX.HH(360819) + GamePrefs.GetInt(EnumGamePrefs.OptionsGrassDistance) + A.VX.HH(276191);
+			grassDistanceNames = names;
+			foreach (string item in grassDistanceNames)
 			{
-				popupGrassDistance.items.Add(item5);
+				popupGrassDistance.items.Add(item);
 			}
 			popupGrassDistance.value = A.VX.HH(360819) + GamePrefs.GetInt(EnumGamePrefs.OptionsGrassDistance) + A.VX.HH(276191);
 		}
@@ -621,16 +621,16 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 		{
 			customMotionBlurValue = GamePrefs.GetInt(EnumGamePrefs.OptionsMotionBlur);
 			popupMotionBlur.items.Clear();
-			string[] names6 = new string[motionBlurNames.Length + 1];
+			string[] names = new string[motionBlurNames.Length + 1];
 			for (int i = 0; i < motionBlurNames.Length; i++)
 			{
-				names6[i] = motionBlurNames[i];
+				names[i] = motionBlurNames[i];
 			}
-			names6[motionBlurNames.Length] = A.VX.HH(360819) + GamePrefs.GetInt(EnumGamePrefs.OptionsMotionBlur) + A.VX.HH(360872);
-			motionBlurNames = names6;
-			foreach (string item6 in motionBlurNames)
+			names[motionBlurNames.Length] = A.VX.HH(360819) + GamePrefs.GetInt(EnumGamePrefs.OptionsMotionBlur) + A.VX.HH(360872);
+			motionBlurNames = names;
+			foreach (string item in motionBlurNames)
 			{
-				popupMotionBlur.items.Add(item6);
+				popupMotionBlur.items.Add(item);
 			}
 			popupMotionBlur.value = A.VX.HH(360819) + GamePrefs.GetInt(EnumGamePrefs.OptionsMotionBlur) + A.VX.HH(360872);
 		}
@@ -647,21 +647,20 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 		checkObjectBlur.isChecked = GamePrefs.GetBool(EnumGamePrefs.OptionsObjectBlur);
 		popupVsync.value = vsyncNames[GamePrefs.GetInt(EnumGamePrefs.OptionsVsync) >= vsyncNames.Length ? 0 : GamePrefs.GetInt(EnumGamePrefs.OptionsVsync)];
 		bool notInGame = GameManager.Instance.World == null;
-		float alpha = ((!notInGame) ? 0.35f : 1f);
+		float alpha = notInGame ? 1f : LockedAlpha;
 		sliderViewDistance.transform.GetComponent<BoxCollider>().enabled = notInGame;
 		sliderViewDistance.thumb.GetComponent<UISprite>().enabled = notInGame;
 		sliderViewDistance.alpha = alpha;
 		labelViewDistanceTitle.alpha = alpha;
 		labelViewDistanceValue.alpha = alpha;
-		labelViewDistanceTitle.text = ((!notInGame) ? (A.VX.HH(81181) + viewDistanceTitle) : viewDistanceTitle);
+		labelViewDistanceTitle.text = notInGame ? viewDistanceTitle : (A.VX.HH(81181) + viewDistanceTitle);
 		labelViewDistanceLocked.gameObject.SetActive(!notInGame);
 	}
 
 	public void OnViewDistValueChanged()
 	{
 		GamePrefs.Set(EnumGamePrefs.OptionsGraphicsQuality, 4);
-		float current = UIProgressBar.current.value;
-		OnSliderViewDistanceChange(current);
+		OnSliderViewDistanceChange(UIProgressBar.current.value);
 	}
 
 	public void OnMotionBlurChange()
@@ -707,46 +706,39 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 
 	public void OnGlobalOpacityBackgroundChanged()
 	{
-		float current = UIProgressBar.current.value;
-		OnGlobalOpacityBackgroundChange(current);
+		OnGlobalOpacityBackgroundChange(UIProgressBar.current.value);
 	}
 
 	public void OnGammaChanged()
 	{
-		float current = UIProgressBar.current.value;
-		OnGammaChange(current);
+		OnGammaChange(UIProgressBar.current.value);
 	}
 
 	public void OnWaterParticleLimiterChanged()
 	{
-		float current = UIProgressBar.current.value;
-		OnWaterParticleLimiterChange(current);
+		OnWaterParticleLimiterChange(UIProgressBar.current.value);
 	}
 
 	public void OnGlobalOpacityForegroundChanged()
 	{
-		float current = UIProgressBar.current.value;
-		OnGlobalOpacityForegroundChange(current);
+		OnGlobalOpacityForegroundChange(UIProgressBar.current.value);
 	}
 
 	public void OnLODDistValueChanged()
 	{
 		GamePrefs.Set(EnumGamePrefs.OptionsGraphicsQuality, 4);
-		float current = UIProgressBar.current.value;
-		OnSliderLODDistChange(current);
+		OnSliderLODDistChange(UIProgressBar.current.value);
 	}
 
 	public void OnHudOpacityValueChanged()
 	{
-		float current = UIProgressBar.current.value;
-		OnSliderHudOpacityChange(current);
+		OnSliderHudOpacityChange(UIProgressBar.current.value);
 	}
 
 	public void OnFOVValueChanged()
 	{
 		GamePrefs.Set(EnumGamePrefs.OptionsGraphicsQuality, 4);
-		float current = UIProgressBar.current.value;
-		OnSliderFOVChange(current);
+		OnSliderFOVChange(UIProgressBar.current.value);
 	}
 
 	protected void OnSliderViewDistanceChange(float _v)
@@ -805,7 +797,7 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 	protected void OnSliderFOVChange(float _v)
 	{
 		GamePrefs.Set(EnumGamePrefs.OptionsGraphicsQuality, 4);
-		fieldOfView = Constants.cMinCameraFieldOfView + (int)(_v * ((float)Constants.cMaxCameraFieldOfView - (float)Constants.cMinCameraFieldOfView));
+		fieldOfView = Constants.cMinCameraFieldOfView + (int)(_v * (Constants.cMaxCameraFieldOfView - Constants.cMinCameraFieldOfView));
 		labelFieldOfViewValue.text = string.Empty + fieldOfView;
 	}
 
@@ -964,12 +956,12 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 					break;
 				}
 			}
-				if ((bool)Camera.main)
+				if (Camera.main)
 				{
-					AmplifyMotionEffect component = Camera.main.GetComponent<AmplifyMotionEffect>();
-					if (component != null)
+					AmplifyMotionEffect motionEffect = Camera.main.GetComponent<AmplifyMotionEffect>();
+					if (motionEffect != null)
 					{
-						component.SetQualityLevel(GamePrefs.GetInt(EnumGamePrefs.OptionsMotionBlur));
+						motionEffect.SetQualityLevel(GamePrefs.GetInt(EnumGamePrefs.OptionsMotionBlur));
 					}
 				}
 		}
@@ -1018,7 +1010,7 @@ public class NGuiWdwOptionsGraphics : MonoBehaviour, INGuiButtonOnClick
 		GamePrefs.Set(EnumGamePrefs.OptionsObjectBlur, checkObjectBlur.isChecked);
 		GameOptionsManager.ApplyAllOptions(nguiWindowManager);
 		GamePrefs.Instance.Save();
-		if ((bool)playerUI.xui)
+		if (playerUI.xui)
 		{
 			playerUI.xui.BackgroundGlobalOpacity = GamePrefs.GetFloat(EnumGamePrefs.OptionsBackgroundGlobalOpacity);
 			playerUI.xui.ForegroundGlobalOpacity = GamePrefs.GetFloat(EnumGamePrefs.OptionsForegroundGlobalOpacity);
