@@ -97,9 +97,7 @@ public class NGuiWdwCharacter : MonoBehaviour, IEntityBuffsChanged, INGuiButtonO
             }
         }
         
-        NGUIWindowManager nguimng = (NGUIWindowManager)GetComponentInParent<NGUIWindowManager>();
         gm = (GameManager)FindObjectOfType(typeof(GameManager));
-        Transform windowTransform = nguimng.GetWindow(EnumNGUIWindow.Character);
         if (lblPlayerName != null)
         {
             textPlayerName = lblPlayerName.GetComponent<UILabel>();
@@ -130,25 +128,25 @@ public class NGuiWdwCharacter : MonoBehaviour, IEntityBuffsChanged, INGuiButtonO
             textKnownRecipesValue = lblKnownRecipes.GetComponent<UILabel>();
             textKnownRecipesValue.text = GetKnownRecipeCount().ToString();
         }
-        if ((bool)btnUndress)
+        if (btnUndress)
         {
             btnUndress.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
         }
-        if ((bool)btnDress)
+        if (btnDress)
         {
             btnDress.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
         }
-        if ((bool)btnFavorite)
+        if (btnFavorite)
         {
             btnFavorite.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
         }
 
-        if ((bool)btnProtection)
+        if (btnProtection)
         {
             btnProtection.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
             btnProtection.GetComponent<NGuiButtonOnClickHandler>().OnHoverDelegate = this;
         }
-        if ((bool)btnClothing)
+        if (btnClothing)
         {
             btnClothing.GetComponent<NGuiButtonOnClickHandler>().OnClickDelegate = this;
             btnClothing.GetComponent<NGuiButtonOnClickHandler>().OnHoverDelegate = this;
@@ -431,8 +429,7 @@ public class NGuiWdwCharacter : MonoBehaviour, IEntityBuffsChanged, INGuiButtonO
                 UILabel[] iList = GetLabelListFromSlotID(j);
                 if (i < iList.Length)
                 {
-                    UILabel ul = iList[i];
-                    if (ul != null)
+                    if (iList[i] != null)
                     {
                         iList[i].text = totalValue.ToString();
                         overallValue += totalValue;
@@ -473,8 +470,8 @@ public class NGuiWdwCharacter : MonoBehaviour, IEntityBuffsChanged, INGuiButtonO
         if (nuic != null)
         {
             Destroy(nuic.gameObject);
-            bool b = buffsList.Remove(nuic);
-            bool b1 = statsBuffList.Remove(nuic.buff);
+            buffsList.Remove(nuic);
+            statsBuffList.Remove(nuic.buff);
             buffGrid.Reposition();
         }
     }
@@ -655,7 +652,7 @@ public class NGuiWdwCharacter : MonoBehaviour, IEntityBuffsChanged, INGuiButtonO
                         {
                             EquipmentSlots[j].SetItemInSlot(0, bagItems[k]);
                             EquipmentSlots[j].OnItemAdded(0, bagItems[k]);
-                            bool success = epl.equipment.SetSlotItem(i, bagItems[k].itemValue, true);
+                            epl.equipment.SetSlotItem(i, bagItems[k].itemValue, true);
                             bagItems[k] = new ItemStack(ItemValue.None, 0);
                             match = true;
                             break;
@@ -672,7 +669,7 @@ public class NGuiWdwCharacter : MonoBehaviour, IEntityBuffsChanged, INGuiButtonO
                             {
                                 EquipmentSlots[j].SetItemInSlot(0, epl.inventory.GetItem(k));
                                 EquipmentSlots[j].OnItemAdded(0, epl.inventory.GetItem(k));
-                                bool success = epl.equipment.SetSlotItem(i, epl.inventory.GetItem(k).itemValue, true);
+                                epl.equipment.SetSlotItem(i, epl.inventory.GetItem(k).itemValue, true);
                                 epl.inventory.SetItem(k, ItemStack.Empty.Clone());
                                 break;
                             }
