@@ -27,6 +27,11 @@ public class OptionsTests : TestHost
         this.Run("click OptionsAudio/CloseButton");
         Assert.Equal(0.6f, GamePrefs.GetFloat(EnumGamePrefs.OptionsMusicVolumeLevel));
         Assert.True(this.host.WindowManager.IsWindowOpen("OptionsSelect"));
+        this.Run("open OptionsAudio");
+        this.Run("slide OptionsAudio/SldMusicAudio 0.45");
+        this.Run("click OptionsAudio/ApplyButton");
+        this.Run("click OptionsAudio/CloseButton");
+        Assert.Equal(0.45f, GamePrefs.GetFloat(EnumGamePrefs.OptionsMusicVolumeLevel));
 
         this.Run("world on");
         this.Run("open OptionsAudio");

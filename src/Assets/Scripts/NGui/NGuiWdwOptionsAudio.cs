@@ -247,6 +247,7 @@ public class NGuiWdwOptionsAudio : MonoBehaviour, INGuiButtonOnClick
         if (_t == this.applyButton)
         {
             this.SaveChanges();
+            this.OnEnable();
             return;
         }
         if (_t == this.defaultsButton)
